@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Door placement marker.
+/// </summary>
+public class DoorPoint : MonoBehaviour
+{
+    void Start () {
+		
+    }
+}
