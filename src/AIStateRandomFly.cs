@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.AI;
-using Animations;
 
 public class AIStateRandomFly : AIState {
 	/// <summary>

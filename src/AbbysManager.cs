@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using DialogueSystem;
 using UnityEngine.UI;
 using UnityEngine.Audio;
 

@@ -1,7 +1,4 @@
 using UnityEngine;
-using Spine;
-using Spine.Unity;
-using DarkTonic.MasterAudio;
 using PixelCrushers.DialogueSystem;
 
 /// <summary>

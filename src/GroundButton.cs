@@ -1,6 +1,4 @@
 using UnityEngine;
-using Spine;
-using Spine.Unity;
 
 /// <summary>
 /// Pressure plate: while anything counted stands on it, the linked spikes are raised and the door

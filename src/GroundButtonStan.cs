@@ -1,6 +1,4 @@
 using UnityEngine;
-using Spine;
-using Spine.Unity;
 
 /// <summary>
 /// One-shot plate: the first damageable contact destroys every linked arena stone and locks the

@@ -2,8 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
-using Spine;
-using Spine.Unity;
 
 /// <summary>
 /// Fire vent: burns players and enemies on entry, then rechecks the players each fireTime while one

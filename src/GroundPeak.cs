@@ -1,6 +1,4 @@
 using UnityEngine;
-using Spine;
-using Spine.Unity;
 using UnityEngine.AI;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using PixelCrushers.DialogueSystem;
-using PixelCrushers;
 
 /// <summary>
 /// Health dispenser; its whole behaviour comes from CollideAndUseZone.

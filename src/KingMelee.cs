@@ -1,4 +1,3 @@
-using Animations;
 using UnityEngine;
 
 public class KingMelee : EnemyMeleeBase {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Forge3D;
 
 /// <summary>
 /// Hazard that hurts the player and enemies inside it, then destroys itself after EndTimer seconds.

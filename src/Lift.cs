@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using MovementEffects;
 using UnityEngine;
 using UnityEngine.Events;
 

@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using PixelCrushers.DialogueSystem;
-using PixelCrushers.DialogueSystem.UnityGUI;
 using UnityStandardAssets.CrossPlatformInput;
 
 /// <summary>

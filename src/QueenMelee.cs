@@ -1,6 +1,4 @@
-using Animations;
 using UnityEngine;
-using NPCs;
 #pragma warning disable 649
 /// <summary>
 /// Queen's laser attack: sets a delay, shows a warning effect facing the queen's direction, then

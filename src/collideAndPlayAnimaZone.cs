@@ -1,4 +1,3 @@
-using DialogueEditor;
 using UnityEngine;
 
 public class CollideAndPlayAnimaZone : MonoBehaviour
