@@ -82,7 +82,7 @@ public class MGZone_Power : DreamRoomManager
             svetofor.StopZone();
 
         SoundManager.Instance.PlayBgMusicSilent();
-        foreach (WaveStruct ws in Waves)
+        foreach (EnemyWaves ws in Waves)
         {
             for (int i = 0; i < ws.enemyes.Length; i++)
             {
