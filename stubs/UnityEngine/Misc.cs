@@ -96,6 +96,14 @@ namespace UnityEngine
         public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path).OfType<T>().ToArray();
     }
 
+    /// <summary>A text asset (MoonSharp, the Dialogue System's Lua, looks for its scripts among them through Resources).</summary>
+    public class TextAsset : Object
+    {
+        public TextAsset() : this("") { }
+        public TextAsset(string text) { this.text = text; }
+        public string text { get; }
+    }
+
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
     [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
