@@ -237,6 +237,7 @@ public class GameManager : MonoBehaviour
         {
             if (SceneManager.GetActiveScene().name != "intro")
             {
+                hpBar = GUIManager.Instance.giu_HP.GetComponent<HealthBar>();
                 StartCoroutine(SmallPauseOnStart());
             }
         }

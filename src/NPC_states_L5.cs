@@ -84,7 +84,7 @@ public class NPC_states_L5 : MonoBehaviour
         string checker = DialogueLua.GetLocalizedQuestField("9_RabbitBuff", "State").AsString;
         if (checker == "success")
         {
-            GUIManager.Instance.SetBuff(false);
+            GUIManager.Instance.SetBuff(true);
         }
         else
         {
@@ -96,7 +96,7 @@ public class NPC_states_L5 : MonoBehaviour
         string checker = DialogueLua.GetLocalizedQuestField("9_CrockoBuff", "State").AsString;
         if (checker == "success")
         {
-            GUIManager.Instance.SetBuff(true);
+            GUIManager.Instance.SetBuff(false);
         }
         else
         {
