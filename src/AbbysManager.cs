@@ -63,6 +63,9 @@ public class AbbysManager : MonoBehaviour
                 abbysKeyStoneSpawnPoints.Add(obj1);
 
                 }
+            // The room's manager places its enemies, traps and doors at these points.
+            AbbysRoomManager roomManager = obj1.GetComponent<AbbysRoomManager>();
+            if (roomManager != null) roomManager.SetAbbysRoom(obj1);
 
         }
         GameManager.Instance.ifAbbys=true;

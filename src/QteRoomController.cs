@@ -91,6 +91,15 @@ public class QteRoomController : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// QteOneButBoss (backScript) tells that the player started pushing: from then on its bar
+    /// decides the stage, not the door timeout.
+    /// </summary>
+    void QteStartPushing()
+    {
+        doorTimer = Mathf.Infinity;
+    }
+
     void AddKnock()
     {
         Instantiate(knock,pointsToKnock[nowKnockNum].position,new Quaternion(0, 0, 0, 0));
