@@ -170,6 +170,7 @@ public class GameManager : MonoBehaviour
         }
         isDead = false;
 
+        Camera = FindObjectOfType<Com.LuisPedroFonseca.ProCamera2D.ProCamera2D>();
         GameSaver = FindObjectOfType<GameSaver>();
         if (GameSaver == null)
         {

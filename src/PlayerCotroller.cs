@@ -40,7 +40,6 @@ public class PlayerCotroller : MonoBehaviour
         else
         {
             GameManager.Instance.Player = this;
-            GameManager.Instance.Camera = FindObjectOfType<Com.LuisPedroFonseca.ProCamera2D.ProCamera2D>();
         }
     }
 
