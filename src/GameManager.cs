@@ -192,8 +192,8 @@ public class GameManager : MonoBehaviour
         }
 
         // Arena starts every weapon at level 7 with the bar already at the level-8 price, e.g.
-        // expa_Attack1 = prices_attack1[8] = 400. AddWeaponExpa keeps level 7 pinned there, so
-        // arena weapons never grow past 7.
+        // expa_Attack1 = prices_attack1[8] = 400. In arena mode AddWeaponExpa keeps level 7 pinned
+        // there, so arena weapons never grow past 7; elsewhere levels run on to 14.
         if (ifArenaMode)
         {
             weaponsToUse = 2;
@@ -390,10 +390,9 @@ public class GameManager : MonoBehaviour
             // it. For example, at level 0 the blue weapon needs 51 points, since its price is 50.
             if (expa_Attack3 > prices_attack3[levelOf_Attack3 + 1])
             {
-                // Level 7 is a cap: experience is held at the level-8 price and the level never
-                // rises. Because of this, the checks against totalLevels above are never reached
-                // through this method.
-                if (levelOf_Attack3 == 7)
+                // In arena mode level 7 is a cap: experience is held at the level-8 price and the
+                // level never rises.
+                if (ifArenaMode && levelOf_Attack3 == 7)
                 {
                     expa_Attack3 = prices_attack3[levelOf_Attack3 + 1];
                     hpBar.UpdateAllExpa();
@@ -420,7 +419,7 @@ public class GameManager : MonoBehaviour
                 expa_Attack2 += someCount;
                 if (expa_Attack2 > prices_attack2[levelOf_Attack2 + 1])
                 {
-                    if (levelOf_Attack2 == 7)
+                    if (ifArenaMode && levelOf_Attack2 == 7)
                     {
                         expa_Attack2 = prices_attack2[levelOf_Attack2 + 1];
                         hpBar.UpdateAllExpa();
@@ -444,7 +443,7 @@ public class GameManager : MonoBehaviour
                     expa_Attack1 += someCount;
                     if (expa_Attack1 > prices_attack1[levelOf_Attack1 + 1])
                     {
-                        if (levelOf_Attack1 == 7)
+                        if (ifArenaMode && levelOf_Attack1 == 7)
                         {
                             expa_Attack1 = prices_attack1[levelOf_Attack1 + 1];
                             hpBar.UpdateAllExpa();
