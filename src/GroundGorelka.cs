@@ -36,15 +36,13 @@ public class GroundGorelka : MonoBehaviour
     }
 
     /// <summary>
-    /// Only ever switches the collider and obstacle off, since ifOn is never set to true.
+    /// Switches the vent's collider and obstacle on or off.
     /// </summary>
     public void UseIt(bool someIfOn)
     {
-        if (ifOn == false)
-        {
-            boxCollider.enabled = ifOn;
-            navMeshObstacle.enabled = ifOn;
-        }
+        ifOn = someIfOn;
+        boxCollider.enabled = ifOn;
+        navMeshObstacle.enabled = ifOn;
     }
 
 	/// <summary>

@@ -91,13 +91,13 @@ public class MainMenu : MonoBehaviour
                 break;
         }
 
-        // A language saved in PlayerPrefs takes priority over the detected one; note that the
-        // index is reset to 0 here whatever language was saved.
+        // A language saved in PlayerPrefs takes priority over the detected one, and the carousel
+        // index follows it.
         string checkIf = PlayerPrefs.GetString("lang_PT");
         if (!string.IsNullOrEmpty(checkIf))
         {
             DialogueManager.SetLanguage(checkIf);
-            nowLandNum = 0;
+            nowLandNum = Mathf.Max(0, Array.IndexOf(new[] { "Default", "es", "zh-CN", "de", "pt-BR", "fr", "ru", "ko" }, checkIf));
             textDiff.text = localizedTextTable[CheckDiffText()];
         }
         else

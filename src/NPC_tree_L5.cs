@@ -36,7 +36,7 @@ public class NPC_tree_L5 : HitObject, CanTakeDamage
     public void SetDead()
     {
         atrDead.SetActive(true);
-        ifDead = false;
+        ifDead = true;
         this.transform.GetComponent<CollideAndUseZone>().DisableUse();
         atrOn.SetActive(false);
     }
