@@ -24,6 +24,7 @@ public static partial class Scenes
         SceneManager.Register("MainMenu", MainMenu);
         SceneManager.Register("intro", Intro);
         SceneManager.Register("Level1", Level1);
+        SceneManager.Register("Arena", Arena);
     }
 
     // ---- building blocks ----

@@ -66,6 +66,7 @@ public class MGZone_Power : DreamRoomManager
         ifGameFailed = false;
         print("GameWin");
         KillAllAndOpenRoom();
+        FinishGame();
        
     }
     public override void GoToParentZone()
@@ -153,7 +154,7 @@ public class MGZone_Power : DreamRoomManager
         if (PosToKey != null)
             Instantiate(Key, PosToKey.position, new Quaternion(0, 0, 0, 0));
         if (doorToOpen != null)
-            doorToOpen.SendMessage("openDoor", true);
+            doorToOpen.SendMessage("openDoorFromPuzzle", true);
     }
 
     public void DoSomeAfterBattle()

@@ -211,16 +211,17 @@ namespace UnityEngine
             Deliver(pair.Item2, message, pair.Item1);
         }
 
+        // As in Unity, contact messages reach disabled behaviours of active objects too.
         static void Deliver(Collider self, string message, object arg)
         {
             if (!self.Live) return;
             var go = self.gameObject;
             foreach (var mb in go.components.OfType<MonoBehaviour>().ToArray())
-                if (!mb.destroyed && mb.isActiveAndEnabled) Engine.Call(mb, message, arg);
+                if (!mb.destroyed && mb.gameObject.activeInHierarchy) Engine.Call(mb, message, arg);
             var rb = self.attachedRigidbody;
             if (rb != null && rb.gameObject != go)
                 foreach (var mb in rb.gameObject.components.OfType<MonoBehaviour>().ToArray())
-                    if (!mb.destroyed && mb.isActiveAndEnabled) Engine.Call(mb, message, arg);
+                    if (!mb.destroyed && mb.gameObject.activeInHierarchy) Engine.Call(mb, message, arg);
         }
 
         static void SendCollision((Collider, Collider) pair)
