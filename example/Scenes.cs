@@ -25,6 +25,7 @@ public static partial class Scenes
         SceneManager.Register("intro", Intro);
         SceneManager.Register("Level1", Level1);
         SceneManager.Register("credits", CreditsScene);
+        SceneManager.Register("Arena", Arena);
     }
 
     // ---- building blocks ----
