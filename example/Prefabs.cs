@@ -138,7 +138,7 @@ public static partial class Scenes
         Add<Animator>(meleeObj);
         var weapon = Obj("MeleeColliderSmall", meleeObj.transform);
         Box(weapon, new Vector3(2.5f, 2f, 2.5f));
-        Add<EnemyWeapon>(weapon, w => { w.CollisionMask = 1 << PlayerLayer; w.Damage = 10; w.Owner = grunt; w.RushFrontForce = 1f; });
+        Add<EnemyWeapon>(weapon, w => { w.CollisionMask = 1 << PlayerLayer; w.Damage = 10; w.Owner = grunt; w.RushFrontForce = 0.1f; });
         Add<EnemyMelee>(meleeObj, m => m.MeleeColliderSmall = weapon);
         Add<Clips>(meleeObj, c => c.kind = "enemy");
         return grunt;

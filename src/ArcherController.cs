@@ -45,7 +45,6 @@ public class ArcherController : EnemyControllerBase
 
 		public override void Start ()
 		{
-				gameObject.transform.parent.GetComponent<RoomManager> ().AddEnemy ();
 				_direction = Vector2.left;
 				flip ();
 				// The enemy passes through the player, so only its own steering keeps distance.

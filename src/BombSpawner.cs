@@ -35,7 +35,6 @@ public class BombSpawner : EnemyControllerBase
 
 		public override void Start ()
 		{
-				gameObject.transform.parent.GetComponent<RoomManager> ().AddEnemy ();
 
 				State.AIStatus = "spawn";
 		}

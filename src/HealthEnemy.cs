@@ -35,15 +35,15 @@ public class HealthEnemy : MonoBehaviour, CanTakeDamage
     public virtual void Update()
     {
         if (CantThinkPowerTime > 0) CantThinkPowerTime -= Time.deltaTime;
-        if (shockTimer > 0)
-        {
-            shockTimer -= Time.deltaTime;
-            if (shockTimer <= 0 && !_AIcontroller.State.IfFrost) _AIcontroller.State.IsShocked = false;
-        }
         if (frostTimer > 0)
         {
             frostTimer -= Time.deltaTime;
             if (frostTimer <= 0) RemoveFrost();
+        }
+        if (shockTimer > 0)
+        {
+            shockTimer -= Time.deltaTime;
+            if (shockTimer <= 0 && !_AIcontroller.State.IfFrost) _AIcontroller.State.IsShocked = false;
         }
     }
 

@@ -123,8 +123,6 @@ public class RandomFlyEnemy : EnemyControllerBase {
         }
 		GetComponent<CapsuleCollider> ().enabled = false;
         RemoveColor();
-        // The delay lets the death animation play before the object is destroyed.
-        Destroy (gameObject, 2f);
     }
 
     public override void GetDemage() {
