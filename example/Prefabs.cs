@@ -76,7 +76,7 @@ public static partial class Scenes
         return go;
     }
 
-    static CherWeapon Weapon(string name, Transform fighter, GameObject owner, int colorNum, GameObject hit)
+    static CherWeapon Weapon(string name, Transform fighter, GameObject owner, int colorNum, GameObject hit, GameObject big = null)
     {
         var go = Obj(name, fighter);
         go.layer = WeaponLayer;
@@ -85,7 +85,7 @@ public static partial class Scenes
         {
             w.CollisionMask = (1 << EnemyLayer) | (1 << WallLayer);
             w.colorNum = colorNum; w.Owner = owner; w.RushFrontForce = 3f; w.KnockBackForce = 0.5f;
-            w.SlashEffect = hit; w.PreSlashEffect = hit; w.HitEffect = hit; w.HitEffect_Big = hit;
+            w.SlashEffect = hit; w.PreSlashEffect = hit; w.HitEffect = hit; w.HitEffect_Big = big ?? hit;
         });
     }
 
@@ -102,18 +102,17 @@ public static partial class Scenes
         var fighter = Obj("Fighter", player.transform);
         Add<Animator>(fighter);
         var hit = Effect("HitEffect");
+        var big = Effect("BigHitEffect");
         Add<CharacterMelee>(fighter, m =>
         {
             GameObject[] Set(string button, int colorNum, int count) =>
-                Array.ConvertAll(new int[count], i => Weapon(button, fighter.transform, player, colorNum, hit).gameObject);
+                Array.ConvertAll(new int[count], i => Weapon(button, fighter.transform, player, colorNum, hit, big).gameObject);
             m.attacks_X_lv1 = Set("X", 2, 3);
             m.attacks_Y_lv1 = Set("Y", 1, 2);
             m.attacks_B_lv1 = Set("B", 0, 3);
             m.SwordColliders = m.attacks_X_lv1;
             m.QteAttack = Weapon("Qte", fighter.transform, player, 2, hit).gameObject;
-            m.combosRules = new string[0];
-            m.combos = new GameObject[0];
-            m.Magic = new GameObject[0];
+            Arm(m);
         });
         Add<Clips>(fighter, c => c.kind = "player");
         return player;

@@ -7,10 +7,10 @@ public class Fire_1 : BaseMagic
 {
     override public void Update()
     {
-        // Only accumulates distance; maxWay is never checked here, and CheckWall is not called
-        // from Update.
+        // Only accumulates distance; maxWay is never checked here.
         way = way + (velosity * speed).magnitude;
         RotateBullet();
+        CheckWall();
     }
 
 	float way = 0;
