@@ -53,12 +53,4 @@ public static partial class Scenes
         m.Magic = new[] { Spell<FireBall>("FireBall", f => { f.Damage = 10; f.speed = 10f; f.lifeTime = 2f; }, true).gameObject };
         m.kick = Spell<Kick>("Kick").gameObject;
     }
-
-    public static GameObject Wall(Vector3 position, Vector3 size)
-    {
-        var wall = Obj("Wall", null, position);
-        wall.layer = WallLayer;
-        Box(wall, size, false);
-        return wall;
-    }
 }
