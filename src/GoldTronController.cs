@@ -293,6 +293,8 @@ public class GoldTronController : BossControllerBase {
 
     public void BreakOneChain()
     {
+        GetDamage(50);
+        bossHeath.AddDamageNumbers(50);
     }
 
     public void MoveToPoint()

@@ -55,8 +55,7 @@ public class ShieldCrabController : EnemyControllerBase {
     }
 
     /// <summary>
-    /// Scales the shared Parameters in place, so each call compounds: a second call makes Speed 16
-    /// times its starting value and multiplies the other values again.
+    /// Scales Parameters in place, so it runs once, in Awake.
     /// </summary>
     private void SetLittleRandomize() {
         // speed up
@@ -445,12 +444,9 @@ public class ShieldCrabController : EnemyControllerBase {
         agent.ResetPath();
         State.Initialize();
         State.ifInShield = true;
-        shieldColor = 0;
+        shieldColor = 3;
         bodyColor = -1;
 
-        // Randomization runs again on every reboot, so Speed and the other parameters keep
-        // compounding across reboots.
-        SetLittleRandomize();
         agent.speed = Parameters.Speed;
         // The after-jump hold keeps the boss from moving at once when the fight is restarted.
         DoAfterJumpTimer();

@@ -589,7 +589,7 @@ public class StaretelController : MonoBehaviour
         {
             
             case "ifSawIdle":
-                SoundManager.Instance.PlaySoundByName("snd_StaratelMove", transform.position);
+                SoundManager.Instance.PlaySoundByNameAndWaitForStop("snd_StaratelMove", transform.position);
                 // Entering saw mode always restarts movement with 5 waypoints before the next
                 // drill, overriding the 2 to 3 count set by callers.
                 RebootAndStartWaipointsMove(true);
