@@ -79,7 +79,7 @@ namespace UnityEngine
         static bool Down(string id) => held.Contains(id) && !heldLastFrame.Contains(id);
         static bool Up(string id) => !held.Contains(id) && heldLastFrame.Contains(id);
         internal static void EndFrame() { heldLastFrame.Clear(); heldLastFrame.UnionWith(held); }
-        internal static void ResetAll() { held.Clear(); heldLastFrame.Clear(); axes.Clear(); }
+        internal static void ResetAll() { held.Clear(); heldLastFrame.Clear(); axes.Clear(); joystickNames = new string[0]; }
     }
 
     /// <summary>Answers what the host registered under a folder name.</summary>
