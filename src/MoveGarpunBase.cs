@@ -179,6 +179,6 @@ public class MoveGarpunBase : HitObject
 
     public virtual void BoomMe()
     {
-
+        Destroy(gameObject);
     }
 }

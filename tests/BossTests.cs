@@ -198,7 +198,7 @@ public class BossTests : GameTest
         }, 30f));
     }
 
-    // J33: the crab's jumps grow bombs until the tree is full, then its big hit resets it; a room restart gives back the first crab.
+    // J33: the crab's jumps grow bombs until the tree is full, then its big hit detonates them; a room restart gives back the first crab.
     [Fact]
     public void ShieldCrabJumpsGrowBombsUntilItsBigHitAndRestartsAsItBegan()
     {
@@ -219,7 +219,7 @@ public class BossTests : GameTest
         Assert.Equal(3, Count("JumpDust"));
         Assert.Equal(2, Count("Bomb") + Count("BigBomb"));
         PlayCrab(crab, () => Count("JumpDust") == 4);
-        Assert.Equal(3, Count("Bomb") + Count("BigBomb"));
+        Assert.Equal(1, Count("Bomb") + Count("BigBomb"));
 
         crab.SendMessage("ShieldRestore");
         Assert.Single(crab.poolForEnemyes.GetComponentsInChildren<EnemyController>());
