@@ -16,7 +16,7 @@ public class AIState : MonoBehaviour
     public int ComboNum { get; set; }
     public bool Dashing { get; set; }
     /// <summary>+1 or -1: the way round the player the enemy circles.</summary>
-    public int GoAroundSide { get; set; }
+    public int GoAroundSide { get; set; } = 1;
     public bool IfFrost { get; set; }
     public bool ifImmortal { get; set; }
     public bool ifInShield { get; set; }
@@ -36,15 +36,12 @@ public class AIState : MonoBehaviour
     public bool onTerritory { get; set; }
 
     /// <summary>
-    /// Full reset: the flags of ToDefaultStates plus isDead, GoAroundSide and AIStatus. IsSpawned
-    /// is left to the controllers.
+    /// Clears the combat flags; isDead, GoAroundSide and AIStatus are left to the subclasses and
+    /// controllers (AIStateRandomFly.ToDefaultStates relies on that). IsSpawned too.
     /// </summary>
     public virtual void Initialize()
     {
         ClearFlags();
-        isDead = false;
-        GoAroundSide = 1;
-        AIStatus = "BackFromPlayer";
     }
 
     /// <summary>
