@@ -114,27 +114,6 @@ public static partial class Scenes
         return boss;
     }
 
-    /// <summary>An enemy prefab like the grunt, with the given controller; clips play its spawn and attacks unless left out.</summary>
-    public static GameObject EnemyPrefab<T>(string name, int health, Action<T> set = null, bool clips = true) where T : EnemyControllerBase
-    {
-        var go = Template(name);
-        go.layer = EnemyLayer;
-        Add<CapsuleCollider>(go);
-        Add<AIState>(go);
-        Add<NavMeshAgent>(go);
-        Add<HealthEnemy>(go, h => h.MaxHealth = health);
-        Add<T>(go, e => { e.CollisionWallMask = 1 << WallLayer; e.Parameters.Speed = 3f; set?.Invoke(e); });
-        var melee = Obj("Melee", go.transform);
-        Add<Animator>(melee);
-        Add<SpriteRenderer>(melee);
-        var weapon = Obj("MeleeColliderSmall", melee.transform);
-        Box(weapon, new Vector3(2.5f, 2f, 2.5f));
-        Add<EnemyWeapon>(weapon, w => { w.CollisionMask = 1 << PlayerLayer; w.Damage = 10; w.Owner = go; });
-        Add<EnemyMelee>(melee, m => m.MeleeColliderSmall = weapon);
-        if (clips) Add<Clips>(melee, c => c.kind = "enemy");
-        return go;
-    }
-
     /// <summary>The trigger at the player's feet that sends "StartAll" to the boss.</summary>
     public static EnterZoneTrigger StartAllTrigger(GameObject target, Vector3 position)
     {

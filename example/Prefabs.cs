@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.AI;
 using UnityEngine.UI;
 
 /// <summary>
@@ -119,27 +118,19 @@ public static partial class Scenes
     }
 
     /// <summary>A melee grunt: controller, AI state, agent, body and health on the root; the melee child with its weapon.</summary>
-    public static GameObject GruntPrefab()
+    public static GameObject GruntPrefab() => EnemyPrefab<EnemyController>("Grunt", 60, e => e.deathSoundName = "snd_enemyDeath");
+
+    /// <summary>An enemy built like the grunt, with the given controller; clips play its spawn and attacks unless left out.</summary>
+    public static GameObject EnemyPrefab<T>(string name, int health, Action<T> set = null, bool clips = true) where T : EnemyControllerBase
     {
-        var grunt = Template("Grunt");
-        grunt.layer = EnemyLayer;
-        Add<CapsuleCollider>(grunt);
-        Add<AIState>(grunt);
-        Add<NavMeshAgent>(grunt);
-        Add<HealthEnemy>(grunt, h => h.MaxHealth = 60);
-        Add<EnemyController>(grunt, e =>
-        {
-            e.CollisionWallMask = 1 << WallLayer;
-            e.deathSoundName = "snd_enemyDeath";
-            e.Parameters.Speed = 3f;
-        });
-        var meleeObj = Obj("Melee", grunt.transform);
-        Add<Animator>(meleeObj);
-        var weapon = Obj("MeleeColliderSmall", meleeObj.transform);
+        var enemy = Body<AIState, HealthEnemy>(name, health);
+        Add<T>(enemy, e => { e.CollisionWallMask = 1 << WallLayer; e.Parameters.Speed = 3f; set?.Invoke(e); });
+        var melee = Melee<EnemyMelee>(enemy, clips);
+        Add<SpriteRenderer>(melee.gameObject);
+        var weapon = Obj("MeleeColliderSmall", melee.transform);
         Box(weapon, new Vector3(2.5f, 2f, 2.5f));
-        Add<EnemyWeapon>(weapon, w => { w.CollisionMask = 1 << PlayerLayer; w.Damage = 10; w.Owner = grunt; w.RushFrontForce = 0.1f; });
-        Add<EnemyMelee>(meleeObj, m => m.MeleeColliderSmall = weapon);
-        Add<Clips>(meleeObj, c => c.kind = "enemy");
-        return grunt;
+        Add<EnemyWeapon>(weapon, w => { w.CollisionMask = 1 << PlayerLayer; w.Damage = 10; w.Owner = enemy; w.RushFrontForce = 0.1f; });
+        melee.MeleeColliderSmall = weapon;
+        return enemy;
     }
 }
