@@ -184,12 +184,13 @@ namespace UnityEngine
             var cols = LiveColliders().ToArray();
             var now = new HashSet<(Collider, Collider)>();
             var bounds = cols.Select(c => c.bounds).ToArray();
+            var bodies = cols.Select(c => c.attachedRigidbody != null).ToArray();
             for (int i = 0; i < cols.Length; i++)
                 for (int j = i + 1; j < cols.Length; j++)
                 {
                     var a = cols[i]; var b = cols[j];
                     if (a.gameObject == b.gameObject || ignored.Contains((a, b))) continue;
-                    if (!a.isTrigger && !b.isTrigger && a.attachedRigidbody == null && b.attachedRigidbody == null) continue;
+                    if (!a.isTrigger && !b.isTrigger && !bodies[i] && !bodies[j]) continue;
                     if (bounds[i].Intersects(bounds[j])) now.Add(a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a));
                 }
             foreach (var pair in now)
