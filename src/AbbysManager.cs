@@ -93,6 +93,11 @@ public class AbbysManager : MonoBehaviour
     public void GetRandomRoom()
     {
          print("34444");
+        List<AbbysRoomSpawnPoints> rooms = nextAbbys == NextAbbysEnum.puzzle ? abbysPuzzleSpawnPoints : nextAbbys == NextAbbysEnum.keyStone ? abbysKeyStoneSpawnPoints : abbysRoomSpawnPoints;
+        if (rooms.Count > 0)
+        {
+            GameManager.Instance.Player.transform.position = rooms[UnityEngine.Random.Range(0, rooms.Count)].transform.position;
+        }
         // The camera takes the player's x and z as its 2D position.
         GameManager.Instance.Camera.MoveCameraInstantlyToPosition(new Vector2(GameManager.Instance.Player.transform.position.x,GameManager.Instance.Player.transform.position.z));
 

@@ -1148,7 +1148,7 @@ public class GameManager : MonoBehaviour
 
     public void TeleportWithFadeInOutAbbys()
     {
-        Camera.DoFadeIn(1f, 0);
+        Camera.DoFadeIn(1f, 0, AbbysManager.Instance.GetRandomRoom);
     }
 
     public void OnlyFadeInOut(float someTime, float somePause = 0)

@@ -30,12 +30,12 @@ public static class ProCamera2DGameAdditions
     }
 
     /// <summary>
-    /// Fades to black over time, stays black for pause, then fades back over time.
+    /// Fades to black over time, runs inDark, stays black for pause, then fades back over time.
     /// </summary>
-    public static void DoFadeIn(this ProCamera2D camera, float time, float pause)
+    public static void DoFadeIn(this ProCamera2D camera, float time, float pause, System.Action inDark = null)
     {
         ProCamera2DGameEffects effects = Effects(camera);
-        effects.StartFade(effects.FadeInOut(time, pause, null, null));
+        effects.StartFade(effects.FadeInOut(time, pause, inDark, null));
     }
 
     /// <summary>

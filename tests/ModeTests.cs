@@ -111,7 +111,8 @@ public class ModeTests : GameTest
         Assert.NotSame(gm, GameManager.Instance);
     }
 
-    // J45: an abyss room places its absorb objects and traps on its own points at start, then fights its wave like a room (slip 7)
+    // J45: an abyss room places its absorb objects and traps on its own points at start, then fights its wave like a room (slip 7);
+    // its exit door holds the player, moves him in the dark to a room of the door's type and frees him
     [Fact]
     public void AbyssRoomStartsOnTheSpawnPointsItsManagerHandsIt()
     {
@@ -144,13 +145,17 @@ public class ModeTests : GameTest
                 Add<TrapPoint>(Obj("Trap" + i, go.transform, new Vector3(i * 2, 0, -2)));
             }
             Add<EnemySpawnPoint>(Obj("Spawn", go.transform, new Vector3(4, 0, 0)));
-            var exit = Obj("Exit", go.transform, new Vector3(-4, 0, 12));
+            var exit = Obj("Exit", go.transform, new Vector3(-4, 0, 0));
             Box(exit, Vector3.one);
             Add<ExitDoorAbbys>(exit, e => { e.CollisionMask = 1 << PlayerLayer; e.nextAbbys = NextAbbysEnum.puzzle; });
+            var puzzle = Obj("PuzzleRoom", floor.transform, new Vector3(30, 0, -12));
+            Box(puzzle, Vector3.one);
+            Add<AbbysRoomSpawnPoints>(puzzle, p => p.roomType = NextAbbysEnum.puzzle);
         });
         Engine.Frame();
         Assert.Empty(Engine.Errors);
         Assert.True(Gm.ifAbbys);
+        Assert.Equal(new Vector3(0, 0, -12), Gm.Player.transform.position);
         var absorbs = room.GetComponentsInChildren<AbsorbObject>();
         Assert.Equal(2, absorbs.Length);
         Assert.Equal(2, absorbs.Select(a => a.transform.localPosition).Distinct().Count());
@@ -178,6 +183,10 @@ public class ModeTests : GameTest
         Walk(Vector3.left, () => !Gm.Player.BehaviorState.CanMoveFreely);
         Engine.Run(0.5f);
         Assert.InRange(Gm.Camera.GetComponent<ProCamera2DGameEffects>().fade, 0.3f, 0.7f);
+        Assert.False(Gm.Player.BehaviorState.CanMoveFreely);
+        Engine.Run(0.6f);
+        Assert.Equal(new Vector3(30, 0, -12), Gm.Player.transform.position);
+        Assert.True(Gm.Player.BehaviorState.CanMoveFreely);
     }
 
     // J47: fly mode hands the camera to a fly object spawned at the player; leaving it puts the player where the fly object went
