@@ -282,7 +282,7 @@ public class BoomberController : EnemyControllerBase
             _EnemyMelee.stopCombo();
             StopCombo();
 
-            TeleportTimer -= Time.deltaTime;
+            if (TeleportTimer != -1000) TeleportTimer -= Time.deltaTime;
             // -1000 marks a teleport that is already ending, so StopTeleport is started only once
             // per teleport.
             if (TeleportTimer < 0 && TeleportTimer!=-1000)

@@ -277,7 +277,9 @@ public class EnemyTests : GameTest
         Input.SetAxis("Horizontal", 0);
         Assert.True(e.State.ifImmortal);
         Assert.False(e.healthEnemy.TakeDamage(10, 0.1f, 0, -1));
+        var from = e.transform.position;
         Assert.True(Engine.RunUntil(() => !e.State.ifTeleportIn, 2));
+        Assert.True((e.transform.position - from).magnitude > 2);
         Assert.False(e.State.ifImmortal);
 
         Assert.True(Engine.RunUntil(() => e.State.MeleeAttacking, 10));
