@@ -26,7 +26,7 @@ public class BullHealthEnemy : HealthEnemy
         // same swing cannot land after the stun starts.
         if (_AIcontroller.State.AIStatus != "WallStanned") { return false; }
 
-        CurrentHealth -= damage;
+        CurrentHealth -= Mathf.Abs(damage);
         if (CurrentHealth <= 0)
         {
             if (frostEffectOnMe != null) Destroy(frostEffectOnMe);

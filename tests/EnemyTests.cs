@@ -345,6 +345,7 @@ public class EnemyTests : GameTest
         Assert.True(Engine.RunUntil(() => e.State.AIStatus == "WallStanned", 1));
         Assert.Equal(1, Played("snd_BullWallStan"));
         Assert.True(Player.position.z > 1);
+        Assert.True(health.TakeDamage(-10, 0.2f, 0, -1) && health.CurrentHealth == 30);
         Assert.True(StrikeUntil(e, () => e.isDead, 20));
         Assert.True(zone.ifClear);
         Assert.Empty(Engine.Errors);
