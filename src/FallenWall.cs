@@ -26,9 +26,8 @@ public class FallenWall : BaseMagic
     void Start()
     {
         // Snaps to a 2.56 grid by rounding to the nearest cell; e.g. x 3.9 gives
-        // (int)(5.18/2.56)=2, so x 5.12. The (int) cast truncates toward zero, so negative
-        // coordinates round differently.
-        transform.position = new Vector3(2.56f * (int)((transform.position.x + 1.28f) / 2.56f), 0, 2.56f * (int)((transform.position.z + 1.28f) / 2.56f));
+        // Floor(5.18/2.56)=2, so x 5.12.
+        transform.position = new Vector3(2.56f * Mathf.Floor((transform.position.x + 1.28f) / 2.56f), 0, 2.56f * Mathf.Floor((transform.position.z + 1.28f) / 2.56f));
         wallArt.transform.localPosition = new Vector3(0, 0, 30);
     }
     override public void Update()

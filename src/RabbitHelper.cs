@@ -87,9 +87,8 @@ public class RabbitHelper : BaseHelper
 	void SpawnFireCell()
 	{
 		SoundManager.Instance.PlaySoundByName("snd_RabbitHelper_shoot", transform.position);
-		// Snaps to a 2.56 grid, e.g. x 3.0 gives (int)(4.28/2.56)=1, so 2.56; int cast truncates
-		// toward zero, so negatives round differently.
-		Vector3 somePosition = new Vector3(2.56f * (int)((targetPos.x + 1.28f) / 2.56f), 0, 2.56f * (int)((targetPos.z + 1.28f) / 2.56f));
+		// Snaps to a 2.56 grid, e.g. x 3.0 gives Floor(4.28/2.56)=1, so 2.56.
+		Vector3 somePosition = new Vector3(2.56f * Mathf.Floor((targetPos.x + 1.28f) / 2.56f), 0, 2.56f * Mathf.Floor((targetPos.z + 1.28f) / 2.56f));
 		GameObject spawn = (GameObject)Instantiate(cellFire, somePosition, new Quaternion(0f, 0f, 0f, 0f));
 	}
 

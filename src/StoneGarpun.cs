@@ -36,10 +36,9 @@ public class StoneGarpun : HitObject
     {
         speedBase = speed;
         basePos = this.transform.position;
-        // Snaps x and z to the nearest 2.56 multiple; e.g. x = 3.9 gives (int)((3.9+1.28)/2.56) =
-        // 2, so x = 5.12. The int cast truncates toward zero, so negative coordinates round
-        // wrongly.
-        transform.position = new Vector3(2.56f * (int)((transform.position.x + 1.28f) / 2.56f), 0.0f, 2.56f * (int)((transform.position.z + 1.28f) / 2.56f));
+        // Snaps x and z to the nearest 2.56 multiple; e.g. x = 3.9 gives Floor((3.9+1.28)/2.56) =
+        // 2, so x = 5.12.
+        transform.position = new Vector3(2.56f * Mathf.Floor((transform.position.x + 1.28f) / 2.56f), 0.0f, 2.56f * Mathf.Floor((transform.position.z + 1.28f) / 2.56f));
     }
 
     public void SetIfSecondPlayer(bool someIsSecond)
@@ -77,7 +76,7 @@ public class StoneGarpun : HitObject
             transform.position = wallpos - moveVector.normalized * 1.25f;
 
 
-            transform.position = new Vector3(2.56f * (int)((transform.position.x + 1.28f) / 2.56f), 0.0f, 2.56f * (int)((transform.position.z + 1.28f) / 2.56f));
+            transform.position = new Vector3(2.56f * Mathf.Floor((transform.position.x + 1.28f) / 2.56f), 0.0f, 2.56f * Mathf.Floor((transform.position.z + 1.28f) / 2.56f));
 
             ifMove = false;
             ifTargeting = false;

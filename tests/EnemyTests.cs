@@ -453,7 +453,7 @@ public class EnemyTests : GameTest
             stan = Scenes.Helper<StanHelper>(new Vector3(0, 0, -8), null);
             stan.speed = 2; stan.moveWay = 3;
         });
-        Player.position = new Vector3(3.5f, 0, 1.5f);
+        Player.position = new Vector3(-3.5f, 0, -1.5f);
         Engine.Frame();
         Engine.Run(1);
         Assert.Equal(-10, stan.transform.position.z, 1);
@@ -469,7 +469,7 @@ public class EnemyTests : GameTest
 
         Assert.True(Engine.RunUntil(() => Clones("DemonCell") == 3 && Clones("RabbitCell") == 1, 8));
         Assert.All(Object.FindObjectsOfType<Transform>().Where(t => t.name == "DemonCell(Clone)"), t => Assert.True(t.position == Player.position));
-        Assert.True(GameObject.Find("RabbitCell(Clone)").transform.position == new Vector3(2.56f, 0, 2.56f));
+        Assert.True(GameObject.Find("RabbitCell(Clone)").transform.position == new Vector3(-2.56f, 0, -2.56f));
         Assert.Empty(Engine.Errors);
     }
 }

@@ -652,35 +652,35 @@ public class PlayerTests : GameTest
     public void BowStoneSlidesToTheWallAndHurtsOnItsWay()
     {
         Load("Level1");
-        Put(3, 10.24f);
-        var grunt = Target(8.5f, 10.24f, 20);
-        Engine.Build(() => { Wall(new Vector3(13, 0, 10.24f), new Vector3(2, 4, 4)); Wall(new Vector3(10.24f, 0, 4.5f), new Vector3(4, 4, 2)); });
-        var stone = Make<StoneGarpun>("Stone", 5f, 10.3f, s =>
+        Put(-12.36f, 10.24f);
+        var grunt = Target(-6.86f, 10.24f, 20);
+        Engine.Build(() => { Wall(new Vector3(-2.36f, 0, 10.24f), new Vector3(2, 4, 4)); Wall(new Vector3(-5.12f, 0, 4.5f), new Vector3(4, 4, 2)); });
+        var stone = Make<StoneGarpun>("Stone", -10.36f, 10.3f, s =>
         {
             s.gameObject.layer = EnemyLayer;
             s.CollisionMask = (1 << EnemyLayer) | (1 << PlayerLayer); s.CollisionWallMask = 1 << WallLayer;
             s.TargetCursor = Template("Cursor"); s.CatchEffect = Effect("Catch");
         });
         Engine.Frame();
-        Assert.Equal(new Vector3(5.12f, 0, 10.24f), stone.transform.position);
+        Assert.Equal(new Vector3(-10.24f, 0, 10.24f), stone.transform.position);
         Press("B", 0.3f);
         Assert.True(stone.ifUsable);
         Press("Y", 0);
         Engine.RunUntil(() => !stone.ifUsable, 0.3f);
         Engine.RunUntil(() => stone.ifUsable, 5f);
-        Assert.Equal(new Vector3(10.24f, 0, 10.24f), stone.transform.position);
+        Assert.Equal(new Vector3(-5.12f, 0, 10.24f), stone.transform.position);
         Assert.True(grunt._AIcontroller.isDead);
         Assert.Equal(100, Gm.healthNow);
 
-        Put(10.24f, 7.8f);
+        Put(-5.12f, 7.8f);
         Input.SetAxis("AimVertical", -1);
         Press("Y", 0);
         Engine.RunUntil(() => !stone.ifUsable, 0.3f);
         Engine.RunUntil(() => stone.ifUsable, 5f);
         Input.SetAxis("AimVertical", 0);
-        Assert.Equal(new Vector3(10.24f, 0, 7.68f), stone.transform.position);
+        Assert.Equal(new Vector3(-5.12f, 0, 7.68f), stone.transform.position);
         Assert.Equal(80, Gm.healthNow);
-        Assert.True(P.transform.position.x < 10f);
+        Assert.True(P.transform.position.x < -5.36f);
         Assert.Empty(Engine.Errors);
     }
 

@@ -84,7 +84,7 @@ public class UtilityTests : GameTest
         Assert.False(unused);
     }
 
-    // J43: bullets hurt and go or fly on to a wall; a timer bomb hurts after its fuse and pushes; the floor hurts a dasher.
+    // J43: bullets hurt and go or fly on to a wall; a timer bomb hurts after its fuse and pushes; the floor hurts a dasher; a falling wall snaps to the 2.56 grid.
     [Fact]
     public void ProjectilesBombsAndFloorHurtByTheirRules()
     {
@@ -135,6 +135,10 @@ public class UtilityTests : GameTest
         Assert.Equal(hp - 10, GM.healthNow);
         Engine.Run(0.55f);
         Assert.Equal(hp - 20, GM.healthNow);
+        FallenWall fall = null;
+        Engine.Build(() => fall = Add<FallenWall>(Zone("FallenWall", new Vector3(-3.9f, 0, -3.9f)), w => { w.coll = w.GetComponent<Collider>(); w.navMeshObst = Add<NavMeshObstacle>(w.gameObject); w.wallArt = Obj("Art", w.transform); }));
+        Engine.Frame();
+        Assert.True(fall.transform.position == new Vector3(-5.12f, 0, -5.12f));
     }
 
     // J46: player 2 joins with his own input and full shared health, is snapped back beyond 22 units, and leaves.
