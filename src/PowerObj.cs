@@ -98,6 +98,7 @@ public class PowerObj : HitObject, CanTakeDamage
 
     void EndGame()
     {
+        ifUsable = false;
         transform.parent.SendMessage("GameWin");
     }
 

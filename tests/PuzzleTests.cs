@@ -125,7 +125,7 @@ public class PuzzleTests : GameTest
         Assert.True(Strike(power));
         Assert.False(enemy.isDead);
         Assert.True(Strike(power));
-        Assert.True(enemy.isDead);
+        Assert.True(enemy.isDead && !power.ifUsable);
         Assert.False(zone.DoorsOpened);
         Engine.Run(0.6f);
         Assert.True(zone.ifClear);
