@@ -162,6 +162,7 @@ public class ShahmatRulesBossTura : ShahmatRules
             bossHP = 0;
             SoundManager.Instance.PlaySoundByName ( "snd_shahmat_deathlong", transform.position );
             GUIManager.Instance.RemoveBossHpBar ();
+            RemoveEnemy ( someBossNum );
 
             // Stops enemy respawns so the room can clear.
             GetComponent<DreamRoomManager> ().ifInfifinyWave = false;

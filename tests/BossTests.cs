@@ -435,6 +435,7 @@ public class BossTests : GameTest
         Assert.True(Engine.RunUntil(() => b.isDead, 1f));
         Assert.Equal(0, rules.bossHP);
         Assert.False(Gui.bossHpBar.activeSelf);
+        Assert.True(rules.snowParticles.gameObject.activeSelf);
         Assert.False(zone.ifInfifinyWave);
         Assert.True(zone.DoorsOpened);
         Assert.True(Hit(grunt, 100, -1));
