@@ -74,7 +74,7 @@ public static partial class Scenes
 
     /// <summary>A room floor: its RoomManager (the parent room) holds the doors and fight zones inside.</summary>
     public static DreamRoomManager Room(string name, Vector3 position, bool startRoom) =>
-        Add<DreamRoomManager>(Obj(name, null, position), r => { r.ifParentRoom = true; r.ifStartRoom = startRoom; });
+        Add<DreamRoomManager>(Obj(name, null, position), r => { r.ifParentRoom = true; r.ifStartRoom = startRoom; r.Waves = new EnemyWaves[0]; });
 
     public static Door Door(string name, Transform room, Vector3 position, Vector3 exitOffset)
     {
