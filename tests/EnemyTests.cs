@@ -277,7 +277,9 @@ public class EnemyTests : GameTest
         Input.SetAxis("Horizontal", 0);
         Assert.True(e.State.ifImmortal);
         Assert.False(e.healthEnemy.TakeDamage(10, 0.1f, 0, -1));
+        var from = e.transform.position;
         Assert.True(Engine.RunUntil(() => !e.State.ifTeleportIn, 2));
+        Assert.True((e.transform.position - from).magnitude > 2);
         Assert.False(e.State.ifImmortal);
 
         Assert.True(Engine.RunUntil(() => e.State.MeleeAttacking, 10));
@@ -343,6 +345,7 @@ public class EnemyTests : GameTest
         Assert.True(Engine.RunUntil(() => e.State.AIStatus == "WallStanned", 1));
         Assert.Equal(1, Played("snd_BullWallStan"));
         Assert.True(Player.position.z > 1);
+        Assert.True(health.TakeDamage(-10, 0.2f, 0, -1) && health.CurrentHealth == 30);
         Assert.True(StrikeUntil(e, () => e.isDead, 20));
         Assert.True(zone.ifClear);
         Assert.Empty(Engine.Errors);
@@ -450,7 +453,7 @@ public class EnemyTests : GameTest
             stan = Scenes.Helper<StanHelper>(new Vector3(0, 0, -8), null);
             stan.speed = 2; stan.moveWay = 3;
         });
-        Player.position = new Vector3(3.5f, 0, 1.5f);
+        Player.position = new Vector3(-3.5f, 0, -1.5f);
         Engine.Frame();
         Engine.Run(1);
         Assert.Equal(-10, stan.transform.position.z, 1);
@@ -466,7 +469,7 @@ public class EnemyTests : GameTest
 
         Assert.True(Engine.RunUntil(() => Clones("DemonCell") == 3 && Clones("RabbitCell") == 1, 8));
         Assert.All(Object.FindObjectsOfType<Transform>().Where(t => t.name == "DemonCell(Clone)"), t => Assert.True(t.position == Player.position));
-        Assert.True(GameObject.Find("RabbitCell(Clone)").transform.position == new Vector3(2.56f, 0, 2.56f));
+        Assert.True(GameObject.Find("RabbitCell(Clone)").transform.position == new Vector3(-2.56f, 0, -2.56f));
         Assert.Empty(Engine.Errors);
     }
 }
