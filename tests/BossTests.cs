@@ -518,7 +518,10 @@ public class BossTests : GameTest
         Assert.True(talk.targetToEnable[0].activeSelf);
         Assert.False(talk.targetToDisable[0].activeSelf);
         Assert.True(talk.StanScript.ifMove);
+        var stan2 = talk.StanScript.transform;
+        float far = Vector3.Distance(stan2.position, GameManager.Instance.Player.transform.position);
         Engine.Run(1f);
+        Assert.Equal(far - 3f, Vector3.Distance(stan2.position, GameManager.Instance.Player.transform.position), 2);
         Assert.True(Object.FindObjectOfType<EnemyController>().isDead);
         Assert.Empty(Engine.Errors);
     }
