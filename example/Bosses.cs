@@ -158,7 +158,7 @@ public static partial class Scenes
         var tree = Obj("BombTree", room.transform, position + new Vector3(0, 0, 6));
         var pool = Obj("Pool", room.transform, position);
         var bigBomb = Template("BigBomb");
-        Add<GarpunFruct>(bigBomb);
+        Add<GarpunFruct>(bigBomb, f => { f.TargetCursor = Template("BombCursor"); f.CatchEffect = Template("Catch"); });
         var bomb = Template("Bomb");
         Add<MoveGarpunBase>(bomb);
         var prefab = EnemyPrefab<ShieldCrabController>("ShieldCrab", 300, c =>

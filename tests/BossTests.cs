@@ -198,7 +198,7 @@ public class BossTests : GameTest
         }, 30f));
     }
 
-    // J33: the crab's jumps grow bombs until the tree is full, then its big hit detonates them; a room restart gives back the first crab.
+    // J33: the crab's jumps grow bombs until the tree is full, then its big hit detonates them; the big bomb launched at it hurts it; a room restart gives back the first crab.
     [Fact]
     public void ShieldCrabJumpsGrowBombsUntilItsBigHitAndRestartsAsItBegan()
     {
@@ -218,6 +218,13 @@ public class BossTests : GameTest
         PlayCrab(crab, () => crab.State.MeleeAttacking);
         Assert.Equal(3, Count("JumpDust"));
         Assert.Equal(2, Count("Bomb") + Count("BigBomb"));
+        var big = Object.FindObjectOfType<GarpunFruct>();
+        Vector3 aim = (crab.transform.position - big.transform.position).normalized;
+        Input.SetAxis("AimHorizontal", aim.x); Input.SetAxis("AimVertical", aim.z);
+        Assert.True(Hit(big, 0, 1));
+        Assert.True(Engine.RunUntil(() => big == null, 3f));
+        Input.SetAxis("AimHorizontal", 0); Input.SetAxis("AimVertical", 0);
+        Assert.Equal(200, crab.healthEnemy.CurrentHealth);
         PlayCrab(crab, () => Count("JumpDust") == 4);
         Assert.Equal(1, Count("Bomb") + Count("BigBomb"));
 
@@ -226,7 +233,7 @@ public class BossTests : GameTest
         Assert.Equal(2, zone.EnemyesNum);
         Assert.False(Hit(crab, 100, 0));
         Assert.True(Hit(crab, 100, -1));
-        Assert.Equal(2 / 3f, Gui.bossHpFill.fillAmount, 3);
+        Assert.Equal(1 / 3f, Gui.bossHpFill.fillAmount, 3);
         Assert.True(Hit(crab, 200, -1));
         Assert.True(crab.isDead);
         Assert.False(Gui.bossHpBar.activeSelf);
