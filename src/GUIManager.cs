@@ -130,6 +130,7 @@ public class GUIManager : MonoBehaviour
         if (QteScr != null)
         {
             Destroy(QteScr.gameObject);
+            GameManager.Instance.EndQte();
         }
     }
 

@@ -541,7 +541,7 @@ public class BossTests : GameTest
         Engine.Frame();
     }
 
-    // J38: mashing fills the door QTE and, after a glitch, moves the boss on; the boss's QTE, armed by its clip, takes QTE strikes.
+    // J38: mashing fills the door QTE and, after a glitch, moves the boss on; the boss's QTE, armed by its clip, takes QTE strikes; a door QTE's timeout ends the QTE.
     [Fact]
     public void QteMashingFillsTheBarAndMovesTheBossOn()
     {
@@ -581,6 +581,9 @@ public class BossTests : GameTest
         Engine.Run(4f);
         Assert.Equal(2, Count("Knock"));
         Assert.Equal(1, zone.nowFazaNum);
+        room.StartNextFaza(0);
+        Engine.Run(4f);
+        Assert.False(gm.ifQteGame);
 
         var bossQte = Object.FindObjectOfType<QteOneButBoss>();
         Press();
@@ -595,7 +598,7 @@ public class BossTests : GameTest
         Assert.Equal(13, presses);
         room.SendMessage("EndAnima");
         Engine.Run(0.25f);
-        Assert.Equal(2, zone.nowFazaNum);
+        Assert.Equal(3, zone.nowFazaNum);
         Assert.Empty(Engine.Errors);
     }
 }
