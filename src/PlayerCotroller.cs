@@ -164,7 +164,8 @@ public class PlayerCotroller : MonoBehaviour
     {
         _melee.resetAttackState();
         BehaviorState.CanMoveFreely = false;
-        stanTimer = time;
+        // Even a zero stun runs out in the next Update, which frees the player.
+        stanTimer = Mathf.Max(time, Mathf.Epsilon);
         Move(Vector3.zero);
     }
 

@@ -84,7 +84,7 @@ public class UtilityTests : GameTest
         Assert.False(unused);
     }
 
-    // J43: bullets hurt and go or fly on to a wall; a timer bomb hurts after its fuse and pushes; the floor hurts a dasher.
+    // J43: bullets hurt (a zero stun frees the player again) and go or fly on to a wall; a timer bomb hurts after its fuse and pushes; the floor hurts a dasher.
     [Fact]
     public void ProjectilesBombsAndFloorHurtByTheirRules()
     {
@@ -95,7 +95,7 @@ public class UtilityTests : GameTest
         {
             Bullet Shot(float x) => Add<Bullet>(Zone("Bullet", new Vector3(x, 0, 0), 0.2f), b =>
             {
-                b.CollisionMask = 1 << PlayerLayer; b.CollisionWallMask = 1 << WallLayer; b.velosity = Vector3.right; b.speed = 0.1f; b.Damage = 10;
+                b.CollisionMask = 1 << PlayerLayer; b.CollisionWallMask = 1 << WallLayer; b.velosity = Vector3.right; b.speed = 0.1f; b.Damage = 10; b.ShockTime = 0;
             });
             first = Shot(-1.5f);
             second = Shot(-2.5f);
@@ -105,6 +105,7 @@ public class UtilityTests : GameTest
         Engine.Run(0.2f);
         Assert.False(first);
         Assert.Equal(hp - 10, GM.healthNow);
+        Assert.True(Player.BehaviorState.CanMoveFreely);
         Engine.Run(0.3f);
         Assert.True(second && second.transform.position.x > 0f);
         Engine.Run(0.7f);
