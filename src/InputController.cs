@@ -55,7 +55,18 @@ public class InputController : MonoBehaviour
             gm.FreeTargetVector = aim;
         }
         gm.MoveTargetCursor(aim, player.ifSecondPlayer);
-        player.Move(move);
+        // In fly mode the stick moves the fly object the camera follows, as it would the player,
+        // and the player stays.
+        if (gm.ifFlyMode)
+        {
+            Vector3 step = Vector3.ClampMagnitude(move, 1f);
+            step.z *= player.BehaviorParameters.vertSpeedKoef;
+            gm.PlayerFly.transform.position += step * player.BehaviorParameters.MovementSpeed * Time.deltaTime;
+        }
+        else
+        {
+            player.Move(move);
+        }
 
         // During a QTE its button is pushed instead of fighting or using.
         if (gm.ifQteGame)

@@ -180,7 +180,7 @@ public class ModeTests : GameTest
         Assert.InRange(Gm.Camera.GetComponent<ProCamera2DGameEffects>().fade, 0.3f, 0.7f);
     }
 
-    // J47: fly mode hands the camera to a fly object spawned at the player; leaving it puts the player where the fly object went
+    // J47: fly mode hands the camera to a fly object spawned at the player, which the stick moves instead of him; leaving it puts the player where the fly object went
     [Fact]
     public void FlyModeMovesThePlayerToWhereTheFlyObjectWent()
     {
@@ -191,6 +191,8 @@ public class ModeTests : GameTest
         var fly = Gm.PlayerFly;
         Assert.Equal(start, fly.transform.position);
         Assert.Same(fly.transform, Assert.Single(Gm.Camera.CameraTargets).TargetTransform);
+        Walk(Vector3.right, () => fly.transform.position.x > start.x + 4);
+        Assert.Equal(start, Gm.Player.transform.position);
         fly.transform.position = new Vector3(6, 0, 4);
         Engine.Frame();
         Assert.Equal(start, Gm.Player.transform.position);
