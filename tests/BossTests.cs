@@ -198,7 +198,7 @@ public class BossTests : GameTest
         }, 30f));
     }
 
-    // J33: the crab's jumps grow bombs until the tree is full, then its big hit detonates them; a room restart gives back the first crab.
+    // J33: the crab's jumps grow bombs until the tree is full, then its big hit detonates them; the big bomb launched at it hurts it; a room restart gives back the first crab.
     [Fact]
     public void ShieldCrabJumpsGrowBombsUntilItsBigHitAndRestartsAsItBegan()
     {
@@ -218,6 +218,13 @@ public class BossTests : GameTest
         PlayCrab(crab, () => crab.State.MeleeAttacking);
         Assert.Equal(3, Count("JumpDust"));
         Assert.Equal(2, Count("Bomb") + Count("BigBomb"));
+        var big = Object.FindObjectOfType<GarpunFruct>();
+        Vector3 aim = (crab.transform.position - big.transform.position).normalized;
+        Input.SetAxis("AimHorizontal", aim.x); Input.SetAxis("AimVertical", aim.z);
+        Assert.True(Hit(big, 0, 1));
+        Assert.True(Engine.RunUntil(() => big == null, 3f));
+        Input.SetAxis("AimHorizontal", 0); Input.SetAxis("AimVertical", 0);
+        Assert.Equal(200, crab.healthEnemy.CurrentHealth);
         PlayCrab(crab, () => Count("JumpDust") == 4);
         Assert.Equal(1, Count("Bomb") + Count("BigBomb"));
 
@@ -226,7 +233,7 @@ public class BossTests : GameTest
         Assert.Equal(2, zone.EnemyesNum);
         Assert.False(Hit(crab, 100, 0));
         Assert.True(Hit(crab, 100, -1));
-        Assert.Equal(2 / 3f, Gui.bossHpFill.fillAmount, 3);
+        Assert.Equal(1 / 3f, Gui.bossHpFill.fillAmount, 3);
         Assert.True(Hit(crab, 200, -1));
         Assert.True(crab.isDead);
         Assert.False(Gui.bossHpBar.activeSelf);
@@ -519,7 +526,10 @@ public class BossTests : GameTest
         Assert.True(talk.targetToEnable[0].activeSelf);
         Assert.False(talk.targetToDisable[0].activeSelf);
         Assert.True(talk.StanScript.ifMove);
+        var stan2 = talk.StanScript.transform;
+        float far = Vector3.Distance(stan2.position, GameManager.Instance.Player.transform.position);
         Engine.Run(1f);
+        Assert.Equal(far - 3f, Vector3.Distance(stan2.position, GameManager.Instance.Player.transform.position), 2);
         Assert.True(Object.FindObjectOfType<EnemyController>().isDead);
         Assert.Empty(Engine.Errors);
     }
@@ -532,7 +542,7 @@ public class BossTests : GameTest
         Engine.Frame();
     }
 
-    // J38: mashing fills the door QTE and, after a glitch, moves the boss on; the boss's QTE, armed by its clip, takes QTE strikes.
+    // J38: mashing fills the door QTE and, after a glitch, moves the boss on; the boss's QTE, armed by its clip, takes QTE strikes; a door QTE's timeout ends the QTE.
     [Fact]
     public void QteMashingFillsTheBarAndMovesTheBossOn()
     {
@@ -572,6 +582,9 @@ public class BossTests : GameTest
         Engine.Run(4f);
         Assert.Equal(2, Count("Knock"));
         Assert.Equal(1, zone.nowFazaNum);
+        room.StartNextFaza(0);
+        Engine.Run(4f);
+        Assert.False(gm.ifQteGame);
 
         var bossQte = Object.FindObjectOfType<QteOneButBoss>();
         Press();
@@ -586,7 +599,7 @@ public class BossTests : GameTest
         Assert.Equal(13, presses);
         room.SendMessage("EndAnima");
         Engine.Run(0.25f);
-        Assert.Equal(2, zone.nowFazaNum);
+        Assert.Equal(3, zone.nowFazaNum);
         Assert.Empty(Engine.Errors);
     }
 }
