@@ -59,9 +59,7 @@ public class InputController : MonoBehaviour
         // and the player stays.
         if (gm.ifFlyMode)
         {
-            Vector3 step = Vector3.ClampMagnitude(move, 1f);
-            step.z *= player.BehaviorParameters.vertSpeedKoef;
-            gm.PlayerFly.transform.position += step * player.BehaviorParameters.MovementSpeed * Time.deltaTime;
+            gm.PlayerFly.transform.position += player.Step(move);
         }
         else
         {

@@ -107,9 +107,17 @@ public class PlayerCotroller : MonoBehaviour
         {
             FlipToSide((int)Mathf.Sign(direction.x));
         }
+        transform.position += Step(direction);
+    }
+
+    /// <summary>
+    /// How far one frame of walking along direction goes; fly mode moves PlayerFly by it too.
+    /// </summary>
+    public Vector3 Step(Vector3 direction)
+    {
         direction = Vector3.ClampMagnitude(direction, 1f);
         direction.z *= BehaviorParameters.vertSpeedKoef;
-        transform.position += direction * BehaviorParameters.MovementSpeed * Time.deltaTime;
+        return direction * BehaviorParameters.MovementSpeed * Time.deltaTime;
     }
 
     /// <summary>
