@@ -245,13 +245,8 @@ public static partial class Scenes
     // ---- J35/J36: the chess rooms ----
     static GameObject PiecePrefab<T, M>(string name, Action<T> set, Action<M> setMelee) where T : ShahmatController where M : EnemyMeleeBase
     {
-        var go = Template(name);
-        go.layer = EnemyLayer;
-        Add<CapsuleCollider>(go);
-        Add<AIState>(go);
-        Add<NavMeshAgent>(go);
+        var go = Body<AIState, HealthEnemy>(name, 100);
         Add<Rigidbody>(go, r => r.isKinematic = true);
-        Add<HealthEnemy>(go, h => h.MaxHealth = 100);
         Add<T>(go, e => { e.CollisionWallMask = 1 << WallLayer; set(e); });
         var melee = Obj("Melee", go.transform);
         Add<Animator>(melee);
