@@ -35,8 +35,8 @@ public class StoneStanArena : HitObject
     {
         artBroken.SetActive(false);
         // Snaps the stone to the nearest 2.56 grid cell on X and Z and puts it on the ground; x =
-        // 3.9 gives (int)(5.18 / 2.56) = 2, so x becomes 5.12.
-        transform.position = new Vector3(2.56f * ((int)((transform.position.x + 1.28f) / 2.56f)), 0, 2.56f * ((int)((transform.position.z + 1.28f) / 2.56f)));
+        // 3.9 gives Floor(5.18 / 2.56) = 2, so x becomes 5.12.
+        transform.position = new Vector3(2.56f * Mathf.Floor((transform.position.x + 1.28f) / 2.56f), 0, 2.56f * Mathf.Floor((transform.position.z + 1.28f) / 2.56f));
 
     }
 

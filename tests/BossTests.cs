@@ -486,6 +486,7 @@ public class BossTests : GameTest
         var stones = Object.FindObjectsOfType<StoneStanArena>();
         var spawner = stones.Single(s => s.name == "SpawnStone");
         Assert.Equal(new Vector3(5.12f, 0, 5.12f), spawner.transform.position);
+        Assert.Equal(new Vector3(-5.12f, 0, 5.12f), stones.Single(s => s.name == "PlateStone").transform.position);
         Assert.False(Hit(spawner, 10, 1));
         Assert.True(Hit(spawner, 10));
         Assert.True(spawner.artBroken.activeSelf && !spawner.artNormal.activeSelf);
