@@ -12,7 +12,7 @@ public class BossGun : MonoBehaviour
     public float speedZ = 2f;
     Vector3 speed = new Vector3(0, 0, 0);
     /// <summary>
-    /// The bounds are captured once in world space, then compared with localPosition in Update.
+    /// The bounds are captured once in world space, then compared with the world position in Update.
     /// </summary>
     float zMin, zMax;
 
@@ -79,11 +79,11 @@ public class BossGun : MonoBehaviour
         // Moves a fixed step each frame, so the sweep speed depends on frame rate.
         transform.position += speed;
 
-        if (transform.localPosition.z > zMax)
+        if (transform.position.z > zMax)
         {
             speed = new Vector3(0, 0, -speedZ);
         }
-        if (transform.localPosition.z < zMin)
+        if (transform.position.z < zMin)
         {
             speed = new Vector3(0, 0, speedZ);
         }

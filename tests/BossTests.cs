@@ -16,7 +16,7 @@ public class BossTests : GameTest
     public void PhaseBossCyclesThroughItsAttacks()
     {
         Boss boss = null;
-        Engine.Build(() => boss = Scenes.PhaseBoss());
+        Engine.Build(() => { boss = Scenes.PhaseBoss(); boss.transform.position = new Vector3(0, 0, 20); });
         Engine.Run(1f);
         Assert.Equal(Boss.Boss_1_states.fallen, boss.nowState);
         Assert.Equal(3, Count("Rock"));
@@ -31,6 +31,7 @@ public class BossTests : GameTest
         Assert.Contains(bullets, b => b.velosity == Vector3.left);
         Engine.Run(10f);
         Assert.Equal(Boss.Boss_1_states.coverBomb, boss.nowState);
+        Assert.All(new[] { boss.bossGun_L, boss.bossGun_R }, g => Assert.InRange(g.transform.position.z, 15.9f, 24.1f));
         int shots = Object.FindObjectsOfType<BaseMagic>().Length;
         Assert.Equal(3, Count("Bomb"));
         Engine.Run(6f);
