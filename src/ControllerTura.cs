@@ -110,8 +110,8 @@ public class ControllerTura : ShahmatController {
 
 		else if (State.AIStatus == "move") {
 			Vector3 FinalPos = GetFinalPos(_direction);
-			// Vector3.zero means no wall was found within 20 units. The status then stays move and
-			// the ray is cast again next frame.
+			// Vector3.zero means no wall was found within 20 units. The piece then stays where it is
+			// and ends its move.
 			if(FinalPos != Vector3.zero){
 				// The piece stops 1.5 units short of the hit point. A wall 10 units away gives a
 				// trail 8.5 long, centred 4.25 ahead.
@@ -131,6 +131,7 @@ public class ControllerTura : ShahmatController {
 				EndMove();
 				return;
 			}
+			EndMove();
 			
 
 

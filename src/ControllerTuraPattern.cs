@@ -173,8 +173,8 @@ public class ControllerTuraPattern : ShahmatController {
 			Vector3 FinalPos;
 			GameObject fireSledTemp;
 
-			// The madness branch can wait several frames for a wall hit. The waypoint branch has
-			// no raycast and always finishes the move in the same frame.
+			// The madness branch stays put and ends the move when no wall is within 20 units. The
+			// waypoint branch has no raycast. Both finish the move in the same frame.
 			if(ifMadness){
 				FinalPos = GetFinalPos(_direction);
 				if(FinalPos != Vector3.zero){
@@ -192,6 +192,7 @@ public class ControllerTuraPattern : ShahmatController {
 					EndMove();
 					return;
 				}
+				EndMove();
 			}else{
 				FinalPos = waypoints[nextPoint].position;
 				Vector3 totalLength = FinalPos - transform.position;

@@ -382,6 +382,9 @@ public class BossTests : GameTest
         Assert.True(king.transform.position.magnitude < kingFar);
         Assert.True(Count("KingDrop") > 0);
         Assert.True(lasered);
+        foreach (var w in Object.FindObjectsOfType<Transform>().Where(t => t.name == "Wall")) w.gameObject.SetActive(false);
+        Assert.True(Engine.RunUntil(() => tura.State.AIStatus == "move", 30f));
+        Assert.True(Engine.RunUntil(() => tura.State.AIStatus == "stay", 0.1f));
 
         for (int left = 2; left >= 0; left--)
         {
@@ -437,6 +440,9 @@ public class BossTests : GameTest
         Assert.Equal(1.5f, wall.distance, 2);
         Engine.Run(1.9f);
         Assert.Equal("stay", b.State.AIStatus);
+        foreach (var w in Object.FindObjectsOfType<Transform>().Where(t => t.name == "Wall")) w.gameObject.SetActive(false);
+        Assert.True(Engine.RunUntil(() => b.State.AIStatus == "move", 5f));
+        Assert.True(Engine.RunUntil(() => b.State.AIStatus == "stay", 0.1f));
 
         var grunt = Object.FindObjectOfType<EnemyController>();
         Assert.True(Hit(grunt, 100, -1));
