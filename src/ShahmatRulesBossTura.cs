@@ -72,8 +72,8 @@ public class ShahmatRulesBossTura : ShahmatRules
         {
             shahmatEnemy[ 0 ].StartMove ();
             shahmatEnemy[ 1 ].StartMove ();
-            // Both pieces move together, but totalEnds is 1, so the first EndMove ends the turn.
-            totalEnds = 1;
+            // Both pieces move together, so the turn ends with the second EndMove.
+            totalEnds = 2;
         }
 
         

@@ -418,9 +418,12 @@ public class BossTests : GameTest
         Assert.True(Engine.RunUntil(() => a.State.AIStatus == "stay", 2f));
         Assert.Equal(a.waypoints[1].position, a.transform.position);
         Assert.Equal(2, Count("PostImage"));
+        b.FireTime = 0.5f;
         Assert.True(Engine.RunUntil(() => b.State.AIStatus == "attack", 1f));
         Assert.Equal("attack", a.State.AIStatus);
-        Assert.True(Engine.RunUntil(() => b.State.AIStatus == "stay", 2f));
+        Assert.True(Engine.RunUntil(() => a.State.AIStatus == "stay", 2f));
+        Assert.Equal("stay", b.State.AIStatus);
+        b.FireTime = 1.5f;
         Assert.Equal(a.waypoints[0].position, a.transform.position);
         Assert.Equal(b.waypoints[1].position, b.transform.position);
 
