@@ -61,8 +61,7 @@ public class Gargulya : AbsorbObject
         {
             energyReady = Instantiate(energyReadyObj, anima.transform.position + Vector3.forward, energyReadyObj.transform.localRotation);
             DisableAllOrbs();
-            // ifOn is still false here, so the animator is driven to false even on charging.
-            anima.SetBool("ifCharged", ifOn);
+            anima.SetBool("ifCharged", someIfOn);
         }
         ifCharged = someIfOn;
 

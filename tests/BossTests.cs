@@ -449,6 +449,7 @@ public class BossTests : GameTest
 
         var grunt = Object.FindObjectOfType<EnemyController>();
         Assert.True(Hit(grunt, 100, -1));
+        Assert.True(Object.FindObjectOfType<Gargulya>().anima.GetBool("ifCharged"));
         Assert.True(Engine.RunUntil(() => b.isDead, 1f));
         Assert.Equal(0, rules.bossHP);
         Assert.False(Gui.bossHpBar.activeSelf);
