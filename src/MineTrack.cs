@@ -254,17 +254,19 @@ public class MineTrack : HitObject
 
     public virtual void DoSomeWhenHit()
     {
-        // Resuming from pause restores speed and continues the current leg; CalcWay then
-        // recomputes the leg from the point just reached.
+        // Resuming from pause restores speed and continues the current leg from where the cart
+        // stands; otherwise CalcWay computes the leg from the point just reached.
         if(ifPause)
         {
             GUIManager.Instance.StartGuiMap(this.gameObject.transform,2);
             ifPause = false;
             ifMove = true;
             speed = speedMax;
+            TargetVector = wayPoints[nowWayPoint+1].position - transform.position;
+            wayLeft = TargetVector.magnitude;
             SoundManager.Instance.PlaySoundByName("snd_MineTruckStartMove", transform.position);
         }
-        if (CalcWay())
+        else if (CalcWay())
         {
 
             GUIManager.Instance.StartGuiMap(this.gameObject.transform, 2);

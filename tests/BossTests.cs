@@ -325,7 +325,12 @@ public class BossTests : GameTest
         Assert.False(Hit(cart, 10, 0));
         Assert.True(Hit(cart, 10, 1));
         Assert.False(Hit(cart, 10, 1));
-        Assert.True(Engine.RunUntil(() => !cart.ifMove, 3f));
+        Engine.Run(0.5f);
+        cart.PauseMove();
+        Assert.True(Hit(cart, 10, 1));
+        float far = 0;
+        Assert.True(Engine.RunUntil(() => { far = Mathf.Max(far, cart.transform.position.z); return !cart.ifMove; }, 3f));
+        Assert.InRange(far, 4.9f, 5.001f);
         Assert.Equal(cart.wayPoints[1].position, cart.transform.position);
         Assert.True(cart.ifFull && cart.trackFull.activeSelf && cart.greenlight.activeSelf);
         Assert.True(Hit(cart, 10, 1));
