@@ -519,7 +519,7 @@ public class ShieldCrabController : EnemyControllerBase {
         // detonation may change it.
         if (someAnimaEvent == "BigHit") {
             GameManager.Instance.Camera.addCameraShake(3);
-            ifLongPauseAfterAttack = bigTreeWithBombs.GetifWasBigBomb();
+            ifLongPauseAfterAttack = !bigTreeWithBombs.GetifWasBigBomb();
             bigTreeWithBombs.BoomBombs();
         }
     }

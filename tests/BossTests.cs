@@ -226,6 +226,10 @@ public class BossTests : GameTest
         Assert.True(Engine.RunUntil(() => big == null, 3f));
         Input.SetAxis("AimHorizontal", 0); Input.SetAxis("AimVertical", 0);
         Assert.Equal(200, crab.healthEnemy.CurrentHealth);
+        Assert.True(Engine.RunUntil(() => crab.State.MeleeAttacking, 30f));
+        crab.SendMessage("DoSomeAnimaEvent", "BigHit");
+        crab._EnemyMelee.SendMessage("endOfCut");
+        Assert.True(Engine.RunUntil(() => !crab.State.IsWaitingToStart, 0.2f));
         PlayCrab(crab, () => Count("JumpDust") == 4);
         Assert.Equal(1, Count("Bomb") + Count("BigBomb"));
 
