@@ -125,8 +125,8 @@ public class Stan_Controller : BossControllerBase
 
     void Update()
     {
-        // Once dead, no more helpers spawn.
-        if (State.isDead)
+        // Before StartBoss (intro) and once dead, no helpers spawn.
+        if (State.isDead || State.AIStatus == "intro")
         {
             return;
         }

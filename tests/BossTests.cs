@@ -487,7 +487,10 @@ public class BossTests : GameTest
     public void StanFinaleStonesHitsAndTheDialogueAfter()
     {
         Stan_Controller stan = null;
-        Engine.Build(() => { Scenes.LevelBase(Vector3.zero); stan = Scenes.StanArena(Vector3.zero); Scenes.BossTrigger(stan, Vector3.zero, 3); });
+        Engine.Build(() => { Scenes.LevelBase(Vector3.zero); stan = Scenes.StanArena(Vector3.zero); });
+        Engine.Run(1f);
+        Assert.Equal(0, Count("StanHelper"));
+        Engine.Build(() => Scenes.BossTrigger(stan, Vector3.zero, 3));
         Engine.Frame();
         var zone = stan.zoneWithSpawn;
         Assert.True(zone.DoorsOpened);
