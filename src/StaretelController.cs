@@ -122,6 +122,7 @@ public class StaretelController : MonoBehaviour
         laser2.gameObject.SetActive(false);
         laser3.gameObject.SetActive(false);
         laser4.gameObject.SetActive(false);
+        ifDoLasers = false;
 
         ifDead = true;
        

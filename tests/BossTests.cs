@@ -302,6 +302,7 @@ public class BossTests : GameTest
         Assert.Equal(100, throne.CurrentHealth);
         Assert.Equal(0.5f, Gui.bossHpFill.fillAmount, 3);
         Assert.False(Hit(chains[0], 40));
+        digger.StartLasers();
         Hit(chains[1], 100);
         Hit(chains[2], 100);
         Assert.Equal("Dead", throne.someState);
@@ -311,8 +312,10 @@ public class BossTests : GameTest
         Assert.False(Gui.bossHpBar.activeSelf);
         Engine.Run(7f);
         var rest = digger.transform.position;
+        var beam = digger.laser.velosity;
         Engine.Run(1f);
         Assert.Equal(rest, digger.transform.position);
+        Assert.Equal(beam, digger.laser.velosity);
         Assert.Empty(Engine.Errors);
     }
 
