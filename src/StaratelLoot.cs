@@ -116,9 +116,9 @@ public class StaratelLoot : MoveGarpunBase
 
             if (ifSpawnMove)
             {
-                // The factor shrinks with longer throws: a 10 unit throw gives speed*1, a 20 unit
-                // throw gives zero, and longer throws drive the factor negative.
-                transform.position = Vector3.Lerp(transform.position, targetPos, Time.deltaTime * (speed * (2 - totalWay / 10)));
+                // The factor shrinks with longer throws: a 10 unit throw gives speed*1, and from 18
+                // units on it stays at speed*0.2.
+                transform.position = Vector3.Lerp(transform.position, targetPos, Time.deltaTime * (speed * Mathf.Max(2 - totalWay / 10, 0.2f)));
 
                 if (ifSpawnMoveSin)
                 {

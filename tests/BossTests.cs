@@ -316,6 +316,10 @@ public class BossTests : GameTest
         Engine.Run(1f);
         Assert.Equal(rest, digger.transform.position);
         Assert.Equal(beam, digger.laser.velosity);
+        var far = Object.Instantiate(digger.goldLoot, Vector3.zero, Quaternion.identity).GetComponent<StaratelLoot>();
+        far.addForce(new Vector3(24, 0, 0));
+        Engine.Run(1f);
+        Assert.True(far.transform.position.x > 1f);
         Assert.Empty(Engine.Errors);
     }
 
