@@ -208,7 +208,7 @@ public class BossController : BossControllerBase
     /// </summary>
     public void SwitchStatus(string someStat)
     {
-        WaitingToStartTime = 0;
+        WaitingToStartTimer = 0;
 
         ifBusy = false;
 
