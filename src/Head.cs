@@ -239,8 +239,7 @@ public class Head : MonoBehaviour
                 SetNewButPositions();
             }
 
-            // Using deltaTime as the smoothing time makes the wobble close in almost immediately.
-            transform.localPosition = Vector3.SmoothDamp(transform.localPosition, newPos, ref velocity, Time.deltaTime, maxSpeed);
+            transform.localPosition = Vector3.SmoothDamp(transform.localPosition, newPos, ref velocity, smoothTime, maxSpeed);
         }
         if (ifToIdle)
         {
@@ -268,8 +267,8 @@ public class Head : MonoBehaviour
             }
             if (stepsAll - steps * framecoeff < 0)
             {
-                // This reduces to stepsAll, so the last scaled step lands exactly on the target.
-                steps = steps * framecoeff + (stepsAll - steps * framecoeff);
+                // The last scaled step is the rest of the way, so it lands exactly on the target.
+                steps = stepsAll / framecoeff;
             }
             if (ifFireLineHorisontal)
             {
