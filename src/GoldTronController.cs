@@ -517,8 +517,7 @@ public class GoldTronController : BossControllerBase {
             bombPointsTemp = new List<Transform>(bombPoints);
         }
 
-        // Random.value can be exactly 1, which would give an index equal to Count.
-        int randomPosOne = (int)(Random.value*bombPointsTemp.Count);
+        int randomPosOne = Random.Range(0, bombPointsTemp.Count);
         GameObject stoneNow = (GameObject)Instantiate(stoneFall,bombPointsTemp[randomPosOne].position,new Quaternion(0,0,0,0));
 
 

@@ -87,13 +87,13 @@ public class LineStoneStanArena : StoneStanArena
             if (spawnObjs.Length > 0)
             {
 
-                zoneWithSpawn.SpawnEnemyFromPrefab(spawnObjs[(int)(Random.value * spawnObjs.Length)], transform.position);
+                zoneWithSpawn.SpawnEnemyFromPrefab(spawnObjs[Random.Range(0, spawnObjs.Length)], transform.position);
             }
         }
         else
         {
             if (spawnObjs.Length > 0)
-                Instantiate(spawnObjs[(int)(Random.value * spawnObjs.Length)], transform.position, new Quaternion(0, 0, 0, 0));
+                Instantiate(spawnObjs[Random.Range(0, spawnObjs.Length)], transform.position, new Quaternion(0, 0, 0, 0));
         }
 
         Instantiate(cubeEffect, transform.position, new Quaternion(0, 0, 0, 0));

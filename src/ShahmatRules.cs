@@ -55,7 +55,7 @@ public class ShahmatRules : MonoBehaviour
 
         // With two or more remaining, a pick equal to the current enemy moves to the next entry,
         // wrapping to the start, so the same enemy never moves twice in a row.
-        int arrayNum = (int)(Random.value * enemyesNums.Count);
+        int arrayNum = Random.Range(0, enemyesNums.Count);
 
         int result = (int)enemyesNums[ arrayNum ];
 

@@ -373,9 +373,8 @@ public class StaretelController : MonoBehaviour
                 thatWayPoints = waypointsRD;
             }
         }
-        // Random.value can return 1, which would make the index equal to the array length; arrays
-        // must also be non-empty.
-        int someRand = (int)(Random.value * thatWayPoints.Length);
+        // The arrays must be non-empty.
+        int someRand = Random.Range(0, thatWayPoints.Length);
         //кидаем луут
         StaratelLoot newObjScript = newObj.GetComponent<StaratelLoot>();
         newObjScript.addForce(thatWayPoints[someRand].position);
@@ -544,7 +543,7 @@ public class StaretelController : MonoBehaviour
         }
         // Quadrant is taken before flipping sides, so the boss alternates left and right on every
         // waypoint while up/down flips at random.
-        int someRand = (int)(Random.value * thatWayPoints.Length);
+        int someRand = Random.Range(0, thatWayPoints.Length);
 
         nowPointNum = someRand;
         

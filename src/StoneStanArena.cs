@@ -100,14 +100,13 @@ public class StoneStanArena : HitObject
             if (spawnObjs.Length > 0)
             {
                 
-                // Random.value can be 1.0, which would index one past the end of spawnObjs.
-                zoneWithSpawn.SpawnEnemyFromPrefab(spawnObjs[(int)(Random.value * spawnObjs.Length)], transform.position);
+                zoneWithSpawn.SpawnEnemyFromPrefab(spawnObjs[Random.Range(0, spawnObjs.Length)], transform.position);
             }
         }
         else
         {
             if (spawnObjs.Length > 0)
-                Instantiate(spawnObjs[(int)(Random.value * spawnObjs.Length)], transform.position, new Quaternion(0, 0, 0, 0));
+                Instantiate(spawnObjs[Random.Range(0, spawnObjs.Length)], transform.position, new Quaternion(0, 0, 0, 0));
         }
 
         Instantiate(cubeEffect, transform.position, new Quaternion(0, 0, 0, 0));
