@@ -61,7 +61,7 @@ public class BossBaby_health : HitObject,CanTakeDamage
 		{
 			return;
 		}
-		GameObject thisObject =  (GameObject)Instantiate(DamageNumber,transform.position + new Vector3(0,0,0.5f), new Quaternion(0,0,0,0));
+		GameObject thisObject =  (GameObject)Instantiate(DamageNumber,transform.position + new Vector3(0,0,0.5f), Quaternion.identity);
 		thisObject.SendMessage("SetNumber",damage);
 
 	}

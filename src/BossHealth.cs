@@ -82,7 +82,7 @@ public class BossHealth : HitObject, CanTakeDamage
         // No number is shown for zero damage.
         if (damage == 0) return;
 
-        GameObject _cn = Instantiate(DamageNumber, transform.position + new Vector3(0, 0, 0.5f), new Quaternion(0, 0, 0, 0)) as GameObject;
+        GameObject _cn = Instantiate(DamageNumber, transform.position + new Vector3(0, 0, 0.5f), Quaternion.identity) as GameObject;
 
         _cn.SendMessage("SetNumber", damage);
     }

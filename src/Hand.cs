@@ -341,7 +341,7 @@ public class Hand : MonoBehaviour
                 newPos.y = 0;
                 GameObject newObj = (GameObject)Instantiate(Bomb,
                                                              newPos,
-                                                             new Quaternion(0, 0, 0, 0));
+                                                             Quaternion.identity);
                 break;
             case "AddShake":
                 GameManager.Instance.Camera.addCameraShake(1);

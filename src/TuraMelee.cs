@@ -45,7 +45,7 @@ public class TuraMelee : EnemyMeleeBase {
 	/// </summary>
 	void spawned(){
 		if (SpawnEffect != null) {
-			Instantiate(SpawnEffect, transform.parent.transform.position, new Quaternion(0,0,0,0));
+			Instantiate(SpawnEffect, transform.parent.transform.position, Quaternion.identity);
 			SoundManager.Instance.PlaySoundByName("snd_Spawn", transform.position);
 			
 		}	
