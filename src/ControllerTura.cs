@@ -73,7 +73,7 @@ public class ControllerTura : ShahmatController {
 
 	IEnumerator DeathEnd(){
 		yield return new WaitForSeconds (6f);
-		Instantiate (DeathEndObj, transform.position + Vector3.forward * 2f, DeathStartObj.transform.localRotation);
+		Instantiate (DeathEndObj, transform.position + Vector3.forward * 2f, DeathEndObj.transform.localRotation);
 	
 	}
 

@@ -126,7 +126,7 @@ public class ControllerTuraPattern : ShahmatController {
 
 		}
 
-		Instantiate (DeathEndObj, transform.position + Vector3.forward * 2f, DeathStartObj.transform.localRotation);
+		Instantiate (DeathEndObj, transform.position + Vector3.forward * 2f, DeathEndObj.transform.localRotation);
 		Instantiate (DeathPartsObj, transform.position, DeathPartsObj.transform.localRotation);
 
 		if(!ifMadness){
