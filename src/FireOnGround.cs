@@ -44,6 +44,7 @@ public class FireOnGround : BaseMagic
         // can finish.
         yield return new WaitForSeconds(EndTimer);
         boxCollider.enabled = false;
+        enabled = false;
         foreach (ParticleSystem particlesys in GetComponentsInChildren<ParticleSystem>())
         {
             ParticleSystem.EmissionModule curEmision = particlesys.emission;

@@ -58,6 +58,7 @@ public class FrostOnGround : Frost
     {
         yield return new WaitForSeconds(EndTimer);
         boxCollider.enabled = false;
+        enabled = false;
         foreach (ParticleSystem particlesys in GetComponentsInChildren<ParticleSystem>())
         {
             ParticleSystem.EmissionModule curEmision = particlesys.emission;

@@ -485,7 +485,7 @@ public class PlayerTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J10: frost hits only in its window and freezes; ground fire and frost hit once with their colour, then burn in pulses, and stop.
+    // J10: frost hits only in its window and freezes; ground fire and frost hit once with their colour, then burn in pulses, and stop at their end timer.
     [Fact]
     public void FrostWindowAndGroundZonesPulse()
     {
@@ -519,9 +519,11 @@ public class PlayerTests : GameTest
         Assert.Equal(85, red.CurrentHealth);
         Assert.Equal(80, blue.CurrentHealth);
         Assert.Single(red._AIcontroller.bufs);
-        Engine.Run(2.1f);
+        Engine.Run(1.35f);
+        int left = red.CurrentHealth, leftBlue = blue.CurrentHealth;
+        Engine.Run(0.75f);
         Assert.True(fire == null);
-        int left = red.CurrentHealth;
+        Assert.Equal(leftBlue, blue.CurrentHealth);
         Engine.Run(0.5f);
         Assert.Equal(left, red.CurrentHealth);
         Assert.Empty(Engine.Errors);
