@@ -63,12 +63,13 @@ public class LIft : MonoBehaviour
         doorBottom.SetActive(false);
 
 
+        StopAllCoroutines();
         StartCoroutine(WaitSome());
     }
 
     /// <summary>
     /// Travel time is fixed at three seconds. nowFloorNum flips only when it ends, so a second
-    /// press during travel reads the old floor.
+    /// press during travel reads the old floor and starts the same trip over.
     /// </summary>
     IEnumerator WaitSome()
     {

@@ -255,7 +255,7 @@ public class RoomTests : GameTest
         Assert.Equal(2, Booms());
     }
 
-    // J15: each "LiftButton" event carries the lift to the other floor in three seconds, both doors shut on the way
+    // J15: each "LiftButton" event carries the lift to the other floor in three seconds, both doors shut on the way; a press on the way starts the trip over
     [Fact]
     public void LiftTravelsBetweenFloorsOnItsButton()
     {
@@ -279,6 +279,11 @@ public class RoomTests : GameTest
         Assert.True(lift.ButUp.activeSelf && !lift.doorBottom.activeSelf);
         Engine.Run(3.1f);
         Assert.True(lift.nowFloorNum == 1 && lift.doorUp.activeSelf);
+        EventManager.TriggerEvent("LiftButton");
+        Engine.Run(1f);
+        EventManager.TriggerEvent("LiftButton");
+        Engine.Run(3.1f);
+        Assert.True(lift.nowFloorNum == 0 && lift.doorBottom.activeSelf && !lift.doorUp.activeSelf);
     }
 
     // J17: entering the fight zone shuts its door and spawns the wave; clearing it opens the door; a reboot restores it
