@@ -222,8 +222,10 @@ public class SoundManager : MonoBehaviour
         if (musicObj != null)
         {
             musicObj.GetComponent<AudioSource>().Stop();
-            // Cancels are skipped when no music has been started.
+            // Cancels are skipped when no music has been started. Stopping the coroutines ends a
+            // pending chain, so no next track starts after the stop.
             CancelAllInvokes();
+            StopAllCoroutines();
         }
     }
 

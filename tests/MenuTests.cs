@@ -269,7 +269,7 @@ public class MenuTests : GameTest
         return go;
     }
 
-    // J49: idle tracks chain in real time, looping music does not; groups play in turn; a second manager goes away.
+    // J49: idle tracks chain in real time until the music is stopped, looping music does not; groups play in turn; a second manager goes away.
     [Fact]
     public void MusicChainsGroupsRotateAndOneManagerStays()
     {
@@ -296,6 +296,9 @@ public class MenuTests : GameTest
         Assert.NotSame(first, next);
         Assert.StartsWith("idle", next.clip.name);
         Time.timeScale = 1f;
+        sm.StopBackgroundMusic();
+        Engine.Run(1.05f);
+        Assert.DoesNotContain(sm.GetComponentsInChildren<AudioSource>(), a => a.isPlaying);
 
         sm.PlayMainMenu();
         Engine.Frame();
