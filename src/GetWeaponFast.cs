@@ -25,8 +25,11 @@ public class GetWeaponFast : MonoBehaviour
 
     void Start()
     {
-        iconAnima.gameObject.SetActive(false);
-        iconAnima.SetBool("IfOn", false);
+        if (iconAnima != null)
+        {
+            iconAnima.gameObject.SetActive(false);
+            iconAnima.SetBool("IfOn", false);
+        }
 
         // Objects listed to enable are hidden at start and shown only on pickup.
         if (objsToEnable != null)

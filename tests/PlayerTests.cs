@@ -291,7 +291,7 @@ public class PlayerTests : GameTest
         Assert.Equal(3, Gm.weaponsToUse);
     }
 
-    // J08: the quick pickup sets the weapon count in Lua and GameManager, opens the HUD icon and pops up; the gift fades and toggles after 2 s.
+    // J08: the quick pickup sets the weapon count in Lua and GameManager, opens the HUD icon and pops up; one without an icon hides its reward; the gift fades and toggles after 2 s.
     [Fact]
     public void QuickPickupSetsTheWeaponCountAndTheFadeGiftTogglesAfterTwoSeconds()
     {
@@ -309,6 +309,9 @@ public class PlayerTests : GameTest
         Assert.False(pickup.objToDisable.activeSelf);
         Engine.Run(0.1f);
         Assert.True(pickup == null);
+        var bare = Make<GetWeaponFast>("BarePickup", 0, -20, g => g.objsToEnable = new[] { Obj("Reward") });
+        Engine.Frame();
+        Assert.False(bare.objsToEnable[0].activeSelf);
 
         var gift = Make<Weapon2GETfadeInOut>("Gift", 0, 0, g => { g.targetToEnable = new[] { Obj("Sword") }; g.targetToDisable = new[] { Obj("Bull"), null }; });
         gift.targetToEnable[0].SetActive(false);
