@@ -69,6 +69,7 @@ public class Credits : MonoBehaviour
         {
             endNum = 2;
             end_2.SetActive(true);
+            happyEnd.SetActive(true);
             GameManager.Instance.SetAch_achive_madness_2();
         }
         else if (Tree_death == "success" && Ant_Items != 3)

@@ -88,11 +88,12 @@ public class StoryTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J52: endings 2, 3 and 1 (whose panel stays); the level-6 and the called ending managers; a key leaves the credits.
+    // J52: endings 2 (with the happy-end panel), 3 and 1 (whose panel stays); the level-6 and the called ending managers; a key leaves the credits.
     [Fact]
     public void EndingRules()
     {
-        Assert.True(Credits("", 3, "success").end_2.activeSelf && Var("achive_madness_2"));
+        var happy = Credits("", 3, "success");
+        Assert.True(happy.end_2.activeSelf && happy.happyEnd.activeSelf && Var("achive_madness_2"));
         Assert.True(Credits("success", 1).end_3.activeSelf && Var("achive_bestshow_3"));
         var credits = Credits("", 0);
         Engine.Run(1.5f);
