@@ -30,14 +30,15 @@ public class End_1_script : MonoBehaviour
         float i = 0.0f;
         while (i < 1.0)
         {
-            // The curve is sampled with i in [0,1); a curve that does not reach 1 at its end
-            // leaves the object short of the origin.
+            // The curve is sampled with i in [0,1), then once at 1 after the loop; a curve that
+            // does not reach 1 at its end leaves the object short of the origin.
             transform.position = Vector3.Lerp(lastPos, Vector3.zero, tweenCurve.Evaluate(i));
             yield return null;
             // Advancing after the yield means the first frame is drawn at i = 0. With speed 1 the
             // slide takes about one second, with speed 0.5 about two.
             i += Time.deltaTime * speed;
         }
+        transform.position = Vector3.Lerp(lastPos, Vector3.zero, tweenCurve.Evaluate(1));
         // The dialogue only starts once the slide is done, so the pause is counted from arrival
         // and not from Start.
         StartCoroutine(StartDialoge());
