@@ -111,7 +111,7 @@ public class GetWeaponFast : MonoBehaviour
         this.enabled = false;
         if (objToSpawn != null)
         {
-            Instantiate(objToSpawn, GameManager.Instance.Player.transform.position, new Quaternion(0, 0, 0, 0));
+            Instantiate(objToSpawn, GameManager.Instance.Player.transform.position, Quaternion.identity);
         }
         SoundManager.Instance.PlaySoundByName("snd_getRedWeapon", transform.position);
         // The count is mirrored into the Dialogue System item field so conversations see the same

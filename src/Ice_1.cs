@@ -33,7 +33,7 @@ public class Ice_1 : BaseMagic
         if (velosity.z > 0)
             angle = -angle;
 
-        transform.rotation = new Quaternion(0, 0, 0, 0);
+        transform.rotation = Quaternion.identity;
         transform.Rotate(0, angle, 0);
     }
 
