@@ -889,9 +889,8 @@ public class CharacterMelee : MonoBehaviour {
 		
 		if(nowButNum==1)
 		{
-			// Random.value is in [0,1], so this is 0 or 1, and 2 only when it returns exactly 1;
-			// attacks_Y_lv1 therefore needs at least two entries.
-			numOfGreenWeaponSkin = (int)(UnityEngine.Random.value * 2f);
+			// This is 0 or 1, so attacks_Y_lv1 needs at least two entries.
+			numOfGreenWeaponSkin = UnityEngine.Random.Range(0, 2);
 			GameObject tempTrail0 = NowColliders[numOfGreenWeaponSkin];
 			tempTrail = tempTrail0.GetComponent<CherWeapon>();
 			

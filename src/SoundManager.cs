@@ -233,13 +233,13 @@ public class SoundManager : MonoBehaviour
     {
         CancelAllInvokes();
         // Passes its own name so the track chains into another random idle track when it ends.
-        PlayBackgroundMusic(mus_idle[(int)(Random.value * mus_idle.Length)] , false, "PlayBgMusicSilent");
+        PlayBackgroundMusic(mus_idle[Random.Range(0, mus_idle.Length)] , false, "PlayBgMusicSilent");
     }
 
     public void PlayBgMusicBattle()
     {
         CancelAllInvokes();
-        PlayBackgroundMusic(mus_battle[(int)(Random.value * mus_battle.Length)], false, "PlayBgMusicBattle");
+        PlayBackgroundMusic(mus_battle[Random.Range(0, mus_battle.Length)], false, "PlayBgMusicBattle");
     }
 
     public void PlayIntroKitchen()
