@@ -401,12 +401,13 @@ public class MainMenu : MonoBehaviour
     }
 
     /// <summary>
-    /// Waits until the end of the frame before killing the process; Application.Quit is reached
-    /// only if Kill returns.
+    /// Waits until the end of the frame and writes the prefs to disk before killing the process;
+    /// Application.Quit is reached only if Kill returns.
     /// </summary>
     IEnumerator QuitAfterFrame()
     {
         yield return new WaitForEndOfFrame();
+        PlayerPrefs.Save();
         System.Diagnostics.Process.GetCurrentProcess().Kill();
         Application.Quit();
     }
