@@ -25,8 +25,11 @@ public class GetWeaponFast : MonoBehaviour
 
     void Start()
     {
-        iconAnima.gameObject.SetActive(false);
-        iconAnima.SetBool("IfOn", false);
+        if (iconAnima != null)
+        {
+            iconAnima.gameObject.SetActive(false);
+            iconAnima.SetBool("IfOn", false);
+        }
 
         // Objects listed to enable are hidden at start and shown only on pickup.
         if (objsToEnable != null)
@@ -108,7 +111,7 @@ public class GetWeaponFast : MonoBehaviour
         this.enabled = false;
         if (objToSpawn != null)
         {
-            Instantiate(objToSpawn, GameManager.Instance.Player.transform.position, new Quaternion(0, 0, 0, 0));
+            Instantiate(objToSpawn, GameManager.Instance.Player.transform.position, Quaternion.identity);
         }
         SoundManager.Instance.PlaySoundByName("snd_getRedWeapon", transform.position);
         // The count is mirrored into the Dialogue System item field so conversations see the same
