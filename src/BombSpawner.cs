@@ -103,8 +103,9 @@ public class BombSpawner : EnemyControllerBase
 										}
 								}
 						}
-				} else if (((AIStateBomb)State).ifDown) {
+				} else if (((AIStateBomb)State).ifDown || ((AIStateBomb)State).ifGoDown) {
 						((AIStateBomb)State).ifDown = false;
+						((AIStateBomb)State).ifGoDown = false;
 						((AIStateBomb)State).IfGoUp = true;
 				} else if (((AIStateBomb)State).IfGoUp) {
 						goUPDownTimer -= Time.deltaTime;

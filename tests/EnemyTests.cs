@@ -405,6 +405,9 @@ public class EnemyTests : GameTest
         Assert.Single(Object.FindObjectsOfType<FollovingBombJump>());
 
         Assert.True(Engine.RunUntil(() => e.State.IsSpawned, 1.5f));
+        Assert.True(Engine.RunUntil(() => ((AIStateBomb)e.State).ifGoDown, 4));
+        Scenes.Spawn(e.ObjectsToSpawn[0], e.transform.position).GetComponent<FollovingBombJump>().addImpulseFromEnemy(Vector3.right * 0.5f, 1, 1);
+        Assert.True(Engine.RunUntil(() => e.State.IsSpawned, 1.5f));
         Assert.True(StrikeUntil(e, () => e.isDead, 3));
         Assert.Equal(0, zone.EnemyesNum);
         Assert.True(zone.ifClear);
