@@ -199,7 +199,7 @@ public class BoomberController : EnemyControllerBase
 
         if (State.AIStatus == "Attack")
         {
-            State.AIStatus = "OutOfPlayer";
+            SwitchStatus("OutOfPlayer");
             State.IsWaitingToStart = true;
         }
 

@@ -294,6 +294,10 @@ public class EnemyTests : GameTest
         Assert.Same(zone.transform, GameObject.Find("Bomb(Clone)").transform.parent);
         Assert.Equal("AfterAttack", e.State.AIStatus);
         Assert.False(e.State.MeleeAttacking);
+        Assert.True(Engine.RunUntil(() => e.State.AIStatus == "Attack", 10));
+        Assert.True(e.healthEnemy.TakeDamage(10, 0.15f, 0, -1));
+        Assert.True(e.State.ifTeleportIn);
+        Assert.True(Engine.RunUntil(() => !e.State.ifTeleportIn, 2));
 
         Assert.True(e.healthEnemy.TakeDamage(40, 0.2f, 0, -1));
         Assert.True(e.isDead && zone.ifClear);
@@ -404,6 +408,9 @@ public class EnemyTests : GameTest
         Assert.True(Engine.RunUntil(() => !e.ifNormal, 2));
         Assert.Single(Object.FindObjectsOfType<FollovingBombJump>());
 
+        Assert.True(Engine.RunUntil(() => e.State.IsSpawned, 1.5f));
+        Assert.True(Engine.RunUntil(() => ((AIStateBomb)e.State).ifGoDown, 4));
+        Scenes.Spawn(e.ObjectsToSpawn[0], e.transform.position).GetComponent<FollovingBombJump>().addImpulseFromEnemy(Vector3.right * 0.5f, 1, 1);
         Assert.True(Engine.RunUntil(() => e.State.IsSpawned, 1.5f));
         Assert.True(Engine.RunUntil(() => ((AIStateBomb)e.State).ifGoDown, 4));
         Scenes.Spawn(e.ObjectsToSpawn[0], e.transform.position).GetComponent<FollovingBombJump>().addImpulseFromEnemy(Vector3.right * 0.5f, 1, 1);
