@@ -155,6 +155,8 @@ public class LaserCasterMelee : EnemyMeleeBase {
     public override void resetAttackState() {
         stopCombo();
         canPressBut = true;
+        ifLaser = false;
+        LaserTimer = 0;
         _AIcontroller.State.IsPreparingToAttack = false;
         PrepareToAttackTimer = 0;
     }

@@ -257,6 +257,15 @@ public class EnemyTests : GameTest
         var eye = GameObject.Find("Eye(Clone)").GetComponent<Rigidbody>();
         Assert.True(Vector3.Dot(eye.velocity, e.transform.position - Player.position) > 0);
         Assert.True(zone.ifClear);
+        for (int life = 0; life < 2; life++)
+        {
+            zone.RebootRoom(); zone.StartZone(); melee.SendMessage("spawned");
+            Engine.Frame();
+            e.DoManualAttack();
+            Assert.True(Engine.RunUntil(() => e.State.MeleeAttacking, 1));
+            if (life == 0) { melee.SendMessage("HitStartEvent"); Assert.True(e.healthEnemy.TakeDamage(100, 0.9f, 0, -1)); }
+        }
+        Assert.False(Engine.RunUntil(() => !e.State.MeleeAttacking, 2.5f));
         Assert.Empty(Engine.Errors);
     }
 
@@ -408,9 +417,6 @@ public class EnemyTests : GameTest
         Assert.True(Engine.RunUntil(() => !e.ifNormal, 2));
         Assert.Single(Object.FindObjectsOfType<FollovingBombJump>());
 
-        Assert.True(Engine.RunUntil(() => e.State.IsSpawned, 1.5f));
-        Assert.True(Engine.RunUntil(() => ((AIStateBomb)e.State).ifGoDown, 4));
-        Scenes.Spawn(e.ObjectsToSpawn[0], e.transform.position).GetComponent<FollovingBombJump>().addImpulseFromEnemy(Vector3.right * 0.5f, 1, 1);
         Assert.True(Engine.RunUntil(() => e.State.IsSpawned, 1.5f));
         Assert.True(Engine.RunUntil(() => ((AIStateBomb)e.State).ifGoDown, 4));
         Scenes.Spawn(e.ObjectsToSpawn[0], e.transform.position).GetComponent<FollovingBombJump>().addImpulseFromEnemy(Vector3.right * 0.5f, 1, 1);
