@@ -601,7 +601,7 @@ public class BullEnemyController : EnemyControllerBase
             Vector3.forward * 0.19f, transform.position + Vector3.up * 0.2f
             + Vector3.forward * 0.19f + velocityToCheck);
         if (Physics.Raycast(transform.position + Vector3.up * 0.2f
-            + Vector3.forward * 0.19f, velocityToCheck, out hit, someVec.magnitude,
+            + Vector3.forward * 0.19f, velocityToCheck, out hit, velocityToCheck.magnitude,
             CollisionWallMask))
         {
             return hit.point;
@@ -612,7 +612,7 @@ public class BullEnemyController : EnemyControllerBase
             Vector3.forward * 0.19f, transform.position + Vector3.up * 0.2f
             + Vector3.forward * 0.19f + velocityToCheck);
         if (Physics.Raycast(transform.position + Vector3.up * 0.2f
-            + Vector3.forward * 0.19f, velocityToCheck, out hit, someVec.magnitude,
+            + Vector3.forward * 0.19f, velocityToCheck, out hit, velocityToCheck.magnitude,
             CollisionWallMask))
         {
             return hit.point;

@@ -356,6 +356,7 @@ public class EnemyTests : GameTest
         Assert.True(Engine.RunUntil(() => GameManager.Instance.healthNow < 500, 3));
         Assert.Equal(420, GameManager.Instance.healthNow);
         Assert.True(Engine.RunUntil(() => e.State.AIStatus == "WallStanned", 1));
+        Assert.True(e.transform.position.x - 0.75f > -1.51f);
         Assert.Equal(1, Played("snd_BullWallStan"));
         Assert.True(Player.position.z > 1);
         Assert.True(health.TakeDamage(-10, 0.2f, 0, -1) && health.CurrentHealth == 30);
