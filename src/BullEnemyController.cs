@@ -38,7 +38,7 @@ public class BullEnemyController : EnemyControllerBase
     private BoxCollider bodyCollider;
     /// <summary>
     /// Current run speed; it is reset to Parameters.Speed on entering "Run" or "StopFlipAndRun",
-    /// grows 1% per moved frame and shrinks 10% per frame while stopping.
+    /// grows 1% per moved 1/60 s and shrinks 10% per 1/60 s while stopping.
     /// </summary>
     private float bullSpeed;
     public GameObject RunCollider;
@@ -126,9 +126,8 @@ public class BullEnemyController : EnemyControllerBase
         {
             if ((State.AIStatus != "Run") && (State.AIStatus != "WallStanned"))
             {
-                // Stamina regenerates per frame, not per second, so the refill rate depends on
-                // frame rate.
-                Stamina += Parameters.StaminaRegenSpeed;
+                // Stamina regenerates StaminaRegenSpeed per 1/60 s.
+                Stamina += Parameters.StaminaRegenSpeed * Time.deltaTime * 60f;
             }
             Stamina = Mathf.Clamp(Stamina, 0, Parameters.MaxStamina);
         }
@@ -234,8 +233,9 @@ public class BullEnemyController : EnemyControllerBase
         {
             State.ifRun = false;
             ((AIStateBull)State).ifStopping = true;
-            // Exponential slowdown: from speed 5, 0.9^n falls below 0.5 after 22 frames.
-            bullSpeed *= 0.9f;
+            // Exponential slowdown: from speed 5, 0.9^n falls below 0.5 after 22 sixtieths of a
+            // second.
+            bullSpeed *= Mathf.Pow(0.9f, Time.deltaTime * 60f);
             RunCollider.SetActive(true);
             Move();
             if (bullSpeed < 0.5f)
@@ -435,9 +435,8 @@ public class BullEnemyController : EnemyControllerBase
 
     private void Move()
     {
-        // The step is scaled by a fixed 1/15 per frame, not by deltaTime, so the distance covered
-        // depends on frame rate.
-        Vector3 _temp_addedVec = velocity / 15f * bullSpeed;
+        // The step is 1/15 of bullSpeed per 1/60 s, scaled by deltaTime.
+        Vector3 _temp_addedVec = velocity / 15f * bullSpeed * Time.deltaTime * 60f;
         //an attempt to plug the gaps
         Vector3 _distanceTo = CheckWallInMove(_temp_addedVec);
         if (_distanceTo != Vector3.zero)
@@ -455,9 +454,9 @@ public class BullEnemyController : EnemyControllerBase
             return;
         }
         transform.position += _temp_addedVec;
-        // A 1% gain per frame means roughly 41 frames of unblocked running are needed to pass the
-        // 1.5x stun threshold.
-        bullSpeed *= 1.01f;
+        // A 1% gain per 1/60 s means roughly 41 sixtieths of a second of unblocked running are
+        // needed to pass the 1.5x stun threshold.
+        bullSpeed *= Mathf.Pow(1.01f, Time.deltaTime * 60f);
     }
 
     private void GetZigZagVelosityFirst()

@@ -352,11 +352,15 @@ public class EnemyTests : GameTest
         var e = (BullEnemyController)zone.enemyes[0];
         var health = e.GetComponent<HealthEnemy>();
         Assert.True(Engine.RunUntil(() => e.State.AIStatus == "Run", 6));
+        Time.timeScale = 2;
+        float started = Time.time;
         Assert.False(health.TakeDamage(10, 0.1f, 0, -1));
         Assert.True(Engine.RunUntil(() => GameManager.Instance.healthNow < 500, 3));
         Assert.Equal(420, GameManager.Instance.healthNow);
         Assert.True(Engine.RunUntil(() => e.State.AIStatus == "WallStanned", 1));
         Assert.True(e.transform.position.x - 0.75f > -1.51f);
+        Assert.InRange(Time.time - started, 1, 1.3f);
+        Time.timeScale = 1;
         Assert.Equal(1, Played("snd_BullWallStan"));
         Assert.True(Player.position.z > 1);
         Assert.True(health.TakeDamage(-10, 0.2f, 0, -1) && health.CurrentHealth == 30);
