@@ -452,10 +452,10 @@ public class EnemyController : EnemyControllerBase {
         Vector3 directionToGoNew = (-GetPlayerTransform().position + transform.position).normalized * (Parameters.DistanceForFollow * UnityEngine.Random.Range(0.8f, 1.2f));
         directionToGo.y = 0;
 
-        // While circling, roll a support attack, then at most every 0.5 s rotate the away vector
+        // While circling, at most every 0.5 s roll a support attack, then rotate the away vector
         // by 20 to 45 degrees toward GoAroundSide.
         if (BackFromPlayerTimer < Parameters.GoAroundTimer) {
-            if (Parameters.supportAttackChance > 0 && UnityEngine.Random.value < Parameters.supportAttackChance) {
+            if (Parameters.supportAttackChance > 0 && agetDestTimer <= 0f && UnityEngine.Random.value < Parameters.supportAttackChance) {
                 SwitchStatus("Attack");
                 State.IsWaitingToStart = true;
                 agent.ResetPath();

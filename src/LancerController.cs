@@ -489,7 +489,7 @@ public class LancerController : EnemyControllerBase
 		vector.y = 0f;
 		if (BackFromPlayerTimer < Parameters.GoAroundTimer)
 		{
-			if (Parameters.supportAttackChance > 0f && UnityEngine.Random.value < Parameters.supportAttackChance)
+			if (Parameters.supportAttackChance > 0f && agetDestTimer <= 0f && UnityEngine.Random.value < Parameters.supportAttackChance)
 			{
 				SwitchStatus("Attack");
 				State.IsWaitingToStart = true;

@@ -422,7 +422,7 @@ public class LaserCasterController : EnemyControllerBase {
 			
 			// Each new destination may turn into an immediate extra attack with probability
 			// supportAttackChance.
-			if (Parameters.supportAttackChance>0 && Random.value < Parameters.supportAttackChance){
+			if (Parameters.supportAttackChance>0 && agetDestTimer <= 0 && Random.value < Parameters.supportAttackChance){
 				SwitchStatus("Attack");
 		        State.IsWaitingToStart = true; //by the way we can add here some delay for all enemies attacing
 		        agent.ResetPath();

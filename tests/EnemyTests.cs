@@ -224,6 +224,7 @@ public class EnemyTests : GameTest
         var caster = prefab.GetComponent<LaserCasterController>();
         caster.Parameters.Speed = 0;
         caster.Parameters.StaminaRegenSpeed = 0;
+        caster.Parameters.supportAttackChance = 0.03f;
         caster.Parameters.PartAfterDeath = Scenes.Template("Eye");
         Scenes.Add<Rigidbody>(caster.Parameters.PartAfterDeath);
         Scenes.Add<EnemyPart>(caster.Parameters.PartAfterDeath);
@@ -231,6 +232,7 @@ public class EnemyTests : GameTest
         Engine.Build(() => { zone = Scenes.Arena(At(prefab, 4)); Scenes.Wall(new Vector3(-2, 0, 0), new Vector3(1, 4, 4)); });
         Engine.Frame();
         zone.lasersAtTime = 3;
+        zone.AI_escapePoints = zone.AI_escapePoints.Take(1).ToArray();
         var e = (LaserCasterController)zone.enemyes[0];
         var melee = e.GetComponentInChildren<LaserCasterMelee>();
         e.DoManualAttack();
