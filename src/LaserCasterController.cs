@@ -407,8 +407,7 @@ public class LaserCasterController : EnemyControllerBase {
 			SwitchStatus("BackFromPlayer");
 			return;
 		}
-		// Random.value can return 1.0, which would give index Length.
-		agent.SetDestination(GameManager.Instance.roomManager.AI_escapePoints[Mathf.FloorToInt(Random.value * GameManager.Instance.roomManager.AI_escapePoints.Length)].position);
+		agent.SetDestination(GameManager.Instance.roomManager.AI_escapePoints[Random.Range(0, GameManager.Instance.roomManager.AI_escapePoints.Length)].position);
 		return;
     }
     public override void DestBackFromPlayer() {
