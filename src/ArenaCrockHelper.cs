@@ -22,9 +22,9 @@ public class ArenaCrockHelper : BaseHelper
 
 		 arenaZoneWithSpawn = arenamManager.nowArenaZoneWithSpawn;
 		 
+		 SwitchStatus("idle");
 		 // Random first delay in [0, idleTime + 2).
 		 idleTimer = Random.value * (idleTime + 2f);
-		 SwitchStatus("idle");
 
 		 _direction = (Quaternion.Euler (0f, Random.Range(0,360), 0f) * Vector3.right);
 	 }
@@ -33,8 +33,8 @@ public class ArenaCrockHelper : BaseHelper
 		 arenaZoneWithSpawn = arenamManager.nowArenaZoneWithSpawn;
 		 transform.position = arenaZoneWithSpawn.transform.position;
 		 basePos = transform.position;
-		 idleTimer = Random.value * (idleTime + 2f);
 		 SwitchStatus("idle");
+		 idleTimer = Random.value * (idleTime + 2f);
 
 		 _direction = (Quaternion.Euler (0f, Random.Range(0,360), 0f) * Vector3.right);
 	 }
@@ -145,7 +145,7 @@ public class ArenaCrockHelper : BaseHelper
 			 return false;
 		 }
 
-		 myTarget = availablePortals[(int) (Random.value * availablePortals.Count)].transform;
+		 myTarget = availablePortals[Random.Range(0, availablePortals.Count)].transform;
 		 
 		 return true;
 	 }
