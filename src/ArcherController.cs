@@ -322,12 +322,13 @@ public class ArcherController : EnemyControllerBase
 				Vector3 dirr = (-GameManager.Instance.Player.transform.position + transform.position).normalized * (Parameters.DistanceForFollow * Random.Range (0.8f, 1.2f));
 				Vector3 InWayPos = (-GameManager.Instance.Player.transform.position + transform.position).normalized * (Parameters.DistanceForFollow * Random.Range (0.8f, 1.2f));
 				dirr.y = 0;
-				// The offset is rotated 20 degrees only during the first GoAroundTimer; after
-				// twice that long the timer wraps and circling starts again.
+				// The offset is rotated 20 degrees (to the other side when a wall is in the way) only
+				// during the first GoAroundTimer; after twice that long the timer wraps and circling
+				// starts again.
 				if (BackFromPlayerTimer < Parameters.GoAroundTimer) { //чтобы он не бегал слишком долго по кругу
 						InWayPos = Quaternion.Euler (0, 20 * State.GoAroundSide, 0) * dirr;
 						if (CheckWall (InWayPos)) {
-								InWayPos = Quaternion.Euler (0, 20 * State.GoAroundSide, 0) * dirr;
+								InWayPos = Quaternion.Euler (0, -20 * State.GoAroundSide, 0) * dirr;
 						}
 				} else if (BackFromPlayerTimer > Parameters.GoAroundTimer * 2) {
 						BackFromPlayerTimer = 0;
