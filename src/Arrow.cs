@@ -41,8 +41,7 @@ public class Arrow : BaseMagic
         transform.position += velosity * speed * Koef;
         if (ifTimerBullet)
         {
-            // This subtracts one frame's deltaTime, not someTime, from the bullet timer.
-            BulletTime -= Time.deltaTime;
+            BulletTime -= someTime;
             if (BulletTime < 0)
             {
                 Destroy(gameObject);
