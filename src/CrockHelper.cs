@@ -10,9 +10,9 @@ public class CrockHelper : BaseHelper
 	public override void Start()
 	{
 		base.Start();
+		SwitchStatus("idle");
 		// The first idle lasts a random 0 to idleTime+2 seconds so helpers don't attack together.
 		idleTimer = UnityEngine.Random.value * (idleTime + 2);
-		SwitchStatus("idle");
 
 		_direction = Quaternion.Euler(0, UnityEngine.Random.Range(0, 360), 0) * Vector3.right;
 	}

@@ -17,8 +17,8 @@ public class DemonHelper : BaseHelper
 		// Keeps the inspector speed so the fast chained swoops can return to it.
 		baseSpeed = speed;
 
-		idleTimer = UnityEngine.Random.value * (idleTime + 2);
 		SwitchStatus("idle");
+		idleTimer = UnityEngine.Random.value * (idleTime + 2);
 
 		_direction = Quaternion.Euler(0, UnityEngine.Random.Range(0, 360), 0) * Vector3.right;
 	}

@@ -10,8 +10,8 @@ public class RabbitHelper : BaseHelper
 	public override void Start()
 	{
 		base.Start();
-		idleTimer = UnityEngine.Random.value * (idleTime + 2);
 		SwitchStatus("idle");
+		idleTimer = UnityEngine.Random.value * (idleTime + 2);
 
 		_direction = Quaternion.Euler(0, UnityEngine.Random.Range(0, 360), 0) * Vector3.right;
 	}
