@@ -407,8 +407,7 @@ public class LaserCasterController : EnemyControllerBase {
 			SwitchStatus("BackFromPlayer");
 			return;
 		}
-		// Random.value can return 1.0, which would give index Length.
-		agent.SetDestination(GameManager.Instance.roomManager.AI_escapePoints[Mathf.FloorToInt(Random.value * GameManager.Instance.roomManager.AI_escapePoints.Length)].position);
+		agent.SetDestination(GameManager.Instance.roomManager.AI_escapePoints[Random.Range(0, GameManager.Instance.roomManager.AI_escapePoints.Length)].position);
 		return;
     }
     public override void DestBackFromPlayer() {
@@ -422,7 +421,7 @@ public class LaserCasterController : EnemyControllerBase {
 			
 			// Each new destination may turn into an immediate extra attack with probability
 			// supportAttackChance.
-			if (Parameters.supportAttackChance>0 && Random.value < Parameters.supportAttackChance){
+			if (Parameters.supportAttackChance>0 && agetDestTimer <= 0 && Random.value < Parameters.supportAttackChance){
 				SwitchStatus("Attack");
 		        State.IsWaitingToStart = true; //by the way we can add here some delay for all enemies attacing
 		        agent.ResetPath();

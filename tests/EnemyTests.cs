@@ -224,6 +224,7 @@ public class EnemyTests : GameTest
         var caster = prefab.GetComponent<LaserCasterController>();
         caster.Parameters.Speed = 0;
         caster.Parameters.StaminaRegenSpeed = 0;
+        caster.Parameters.supportAttackChance = 0.03f;
         caster.Parameters.PartAfterDeath = Scenes.Template("Eye");
         Scenes.Add<Rigidbody>(caster.Parameters.PartAfterDeath);
         Scenes.Add<EnemyPart>(caster.Parameters.PartAfterDeath);
@@ -231,6 +232,7 @@ public class EnemyTests : GameTest
         Engine.Build(() => { zone = Scenes.Arena(At(prefab, 4)); Scenes.Wall(new Vector3(-2, 0, 0), new Vector3(1, 4, 4)); });
         Engine.Frame();
         zone.lasersAtTime = 3;
+        zone.AI_escapePoints = zone.AI_escapePoints.Take(1).ToArray();
         var e = (LaserCasterController)zone.enemyes[0];
         var melee = e.GetComponentInChildren<LaserCasterMelee>();
         e.DoManualAttack();
@@ -257,6 +259,15 @@ public class EnemyTests : GameTest
         var eye = GameObject.Find("Eye(Clone)").GetComponent<Rigidbody>();
         Assert.True(Vector3.Dot(eye.velocity, e.transform.position - Player.position) > 0);
         Assert.True(zone.ifClear);
+        for (int life = 0; life < 2; life++)
+        {
+            zone.RebootRoom(); zone.StartZone(); melee.SendMessage("spawned");
+            Engine.Frame();
+            e.DoManualAttack();
+            Assert.True(Engine.RunUntil(() => e.State.MeleeAttacking, 1));
+            if (life == 0) { melee.SendMessage("HitStartEvent"); Assert.True(e.healthEnemy.TakeDamage(100, 0.9f, 0, -1)); }
+        }
+        Assert.False(Engine.RunUntil(() => !e.State.MeleeAttacking, 2.5f));
         Assert.Empty(Engine.Errors);
     }
 
@@ -294,6 +305,10 @@ public class EnemyTests : GameTest
         Assert.Same(zone.transform, GameObject.Find("Bomb(Clone)").transform.parent);
         Assert.Equal("AfterAttack", e.State.AIStatus);
         Assert.False(e.State.MeleeAttacking);
+        Assert.True(Engine.RunUntil(() => e.State.AIStatus == "Attack", 10));
+        Assert.True(e.healthEnemy.TakeDamage(10, 0.15f, 0, -1));
+        Assert.True(e.State.ifTeleportIn);
+        Assert.True(Engine.RunUntil(() => !e.State.ifTeleportIn, 2));
 
         Assert.True(e.healthEnemy.TakeDamage(40, 0.2f, 0, -1));
         Assert.True(e.isDead && zone.ifClear);
@@ -339,10 +354,15 @@ public class EnemyTests : GameTest
         var e = (BullEnemyController)zone.enemyes[0];
         var health = e.GetComponent<HealthEnemy>();
         Assert.True(Engine.RunUntil(() => e.State.AIStatus == "Run", 6));
+        Time.timeScale = 2;
+        float started = Time.time;
         Assert.False(health.TakeDamage(10, 0.1f, 0, -1));
         Assert.True(Engine.RunUntil(() => GameManager.Instance.healthNow < 500, 3));
         Assert.Equal(420, GameManager.Instance.healthNow);
         Assert.True(Engine.RunUntil(() => e.State.AIStatus == "WallStanned", 1));
+        Assert.True(e.transform.position.x - 0.75f > -1.51f);
+        Assert.InRange(Time.time - started, 1, 1.3f);
+        Time.timeScale = 1;
         Assert.Equal(1, Played("snd_BullWallStan"));
         Assert.True(Player.position.z > 1);
         Assert.True(health.TakeDamage(-10, 0.2f, 0, -1) && health.CurrentHealth == 30);
@@ -404,6 +424,9 @@ public class EnemyTests : GameTest
         Assert.True(Engine.RunUntil(() => !e.ifNormal, 2));
         Assert.Single(Object.FindObjectsOfType<FollovingBombJump>());
 
+        Assert.True(Engine.RunUntil(() => e.State.IsSpawned, 1.5f));
+        Assert.True(Engine.RunUntil(() => ((AIStateBomb)e.State).ifGoDown, 4));
+        Scenes.Spawn(e.ObjectsToSpawn[0], e.transform.position).GetComponent<FollovingBombJump>().addImpulseFromEnemy(Vector3.right * 0.5f, 1, 1);
         Assert.True(Engine.RunUntil(() => e.State.IsSpawned, 1.5f));
         Assert.True(StrikeUntil(e, () => e.isDead, 3));
         Assert.Equal(0, zone.EnemyesNum);
