@@ -175,6 +175,10 @@ public class AbbysRoomManager : RoomManager {
 					}
 				}
 				else {
+					// Counted at spawn, so killing the first enemy cannot end the wave while these wait.
+					if (!anEnemy.CheckIfNoEnemyCount()) {
+						AddEnemy();
+					}
 					anEnemy.gameObject.SetActive(false);
 					IEnumerator coroutine = ActivateEnemyWithRandomTime(anEnemy);
 					coroutines.Add(coroutine);
@@ -272,10 +276,6 @@ public class AbbysRoomManager : RoomManager {
 		if (!ifKillThemAll) {
 			item.gameObject.SetActive(true);
 			item.SetHitColorFromRoom(roomColor);
-
-			if (!item.CheckIfNoEnemyCount()) {
-				AddEnemy();
-			}
 		} 
 	}
 	

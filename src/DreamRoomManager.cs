@@ -165,6 +165,11 @@ public class DreamRoomManager : RoomManager
             }
             else
             {
+                // Counted at spawn, so killing the first enemy cannot end the wave while these wait.
+                if ( !item.CheckIfNoEnemyCount () )
+                {
+                    AddEnemy ();
+                }
                 var coroutine = ActivateEnemyWithRandomTime ( item );
                 coroutines.Add ( coroutine );
                 StartCoroutine ( coroutine );
@@ -267,10 +272,6 @@ public class DreamRoomManager : RoomManager
             item.gameObject.SetActive ( true );
 
             item.SetHitColorFromRoom(roomColor);
-            if ( !item.CheckIfNoEnemyCount () )
-            {
-                AddEnemy ();
-            }
         }
     }
 

@@ -352,7 +352,8 @@ public class BossTests : GameTest
         var zone = rules.GetComponent<DreamRoomManager>();
         Assert.True(zone.DoorsOpened);
         Assert.Equal("attack", pieces[0].State.AIStatus);
-        Assert.True(Engine.RunUntil(() => zone.EnemyesNum == 3, 1.1f));
+        Assert.Equal(3, zone.EnemyesNum);
+        Engine.Run(1f);
         var king = pieces.OfType<ControllerKing>().Single();
         var tura = pieces.OfType<ControllerTura>().Single();
         var laser = ((QueenMelee)pieces.OfType<ControllerQueen>().Single()._EnemyMelee).Magic;

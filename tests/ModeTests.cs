@@ -171,10 +171,10 @@ public class ModeTests : GameTest
         Assert.All(absorbs, a => Assert.True(a.ifActivated));
         var grunts = room.enemyes;
         Assert.All(grunts, g => Assert.Equal(new Vector3(4, 0, -12), g.transform.position));
-        Engine.Run(1.1f);
         Assert.Equal(2, room.EnemyesNum);
         Kill(grunts[0]);
-        Assert.False(door.ifDoorOpened);
+        Assert.False(grunts[1].gameObject.activeSelf || door.ifDoorOpened);
+        Engine.Run(1.1f);
         Kill(grunts[1]);
         Assert.True(door.ifDoorOpened);
         Assert.Same(floor, Gm.roomManager);

@@ -294,7 +294,8 @@ public class RoomTests : GameTest
         Assert.False(door.ifDoorOpened || door.GetComponent<BoxCollider>().enabled);
         Assert.Same(zone, Gm.roomManager);
         Assert.True(Gm.Player.longLight.activeSelf && Heard("snd_closeRoom") && Heard("mus_battle"));
-        Assert.True(grunts[0].gameObject.activeSelf);
+        Assert.True(grunts[0].gameObject.activeSelf && !grunts[1].gameObject.activeSelf);
+        Assert.Equal(2, zone.EnemyesNum);
         Engine.Run(1.1f);
         Assert.True(grunts[1].gameObject.activeSelf);
         Assert.Equal(2, zone.EnemyesNum);
