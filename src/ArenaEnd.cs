@@ -12,6 +12,7 @@ public class ArenaEnd : MonoBehaviour
 	public GameObject leaderBoard;
 	public LayerMask CollisionMask;
 	public Text LeaderBoardText;
+	private bool ifUsed;
 
 	void Start () {
 
@@ -22,6 +23,12 @@ public class ArenaEnd : MonoBehaviour
 		{
 			return;
 		}
+		// The first masked body ends the run; later ones submit nothing.
+		if (ifUsed)
+		{
+			return;
+		}
+		ifUsed = true;
 		
 		// Arena time is truncated to whole seconds.
 		StatsAndAchievements.Instance.UpdateScore((int)GameManager.Instance.arenaTime);

@@ -36,6 +36,10 @@ public class ModeTests : GameTest
         var board = StatsAndAchievements.Instance.leaderboardName = "Arena J44";
         Walk(Vector3.right, () => SteamUserStats.GetLeaderboardScore(board) > 0);
         Assert.InRange(SteamUserStats.GetLeaderboardScore(board), (int)Gm.arenaTime - 1, (int)Gm.arenaTime);
+        StatsAndAchievements.Instance.leaderboardName = "Arena J44 again";
+        Decoy(Gm.Player.transform.position);
+        Engine.Frame();
+        Assert.Equal(0, SteamUserStats.GetLeaderboardScore("Arena J44 again"));
         Assert.Equal(1f, Time.timeScale);
         Engine.Run(6.9f);
         Assert.Equal("Arena", SceneManager.GetActiveScene().name);
