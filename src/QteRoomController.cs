@@ -87,7 +87,7 @@ public class QteRoomController : MonoBehaviour
         {
             faza = 1;
             print("room");
-            StartCoroutine(WaitGlitchAfterEndAnima(1,true));
+            StartCoroutine(WaitGlitchAfterEndAnima(1,ifGood));
         }
     }
 

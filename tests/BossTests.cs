@@ -544,7 +544,7 @@ public class BossTests : GameTest
         Engine.Frame();
     }
 
-    // J38: mashing fills the door QTE and, after a glitch, moves the boss on; the boss's QTE, armed by its clip, takes QTE strikes; a door QTE's timeout ends the QTE.
+    // J38: mashing fills the door QTE and, after a glitch, moves the boss on; the boss's QTE, armed by its clip, takes QTE strikes; a door QTE's timeout ends the QTE and tells the boss it failed.
     [Fact]
     public void QteMashingFillsTheBarAndMovesTheBossOn()
     {
@@ -584,9 +584,11 @@ public class BossTests : GameTest
         Engine.Run(4f);
         Assert.Equal(2, Count("Knock"));
         Assert.Equal(1, zone.nowFazaNum);
+        boss.fazaNum = 2;
         room.StartNextFaza(0);
         Engine.Run(4f);
         Assert.False(gm.ifQteGame);
+        Assert.Equal("toIdle", boss.someState);
 
         var bossQte = Object.FindObjectOfType<QteOneButBoss>();
         Press();
