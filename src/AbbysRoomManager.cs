@@ -150,10 +150,6 @@ public class AbbysRoomManager : RoomManager {
 	/// </summary>
 	private void SetActiveZoneEnemyes() {
 
-		// Replaces the list of pending delayed activations so KillAllAndOpenRoom stops only those
-		// of the current wave.
-		coroutines = new ArrayList();
-		
 		for (int i = 0; i < abbysWawes.allAbbysWaves[nowWaveNum].oneAbbysWave.Length; i++) {
 
 			GameObject enemyObj = AbbysManager.Instance.GetEnemyObj(abbysWawes.allAbbysWaves[nowWaveNum].oneAbbysWave[i].enemyObj);

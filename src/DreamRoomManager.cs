@@ -135,8 +135,6 @@ public class DreamRoomManager : RoomManager
 
     private void SetActiveZoneEnemyes ()
     {
-        coroutines = new ArrayList ();
-
         // The first enemy of a wave appears at once; the rest come within two seconds.
         for ( int i = 0; i < Waves[ nowWaveNum ].enemyes.Length; i++ )
         {
@@ -541,6 +539,11 @@ public class DreamRoomManager : RoomManager
         spawnTimer = 0f;
         nowWaveNum = 0;
         EnemyesNum = 0;
+        foreach ( IEnumerator item in coroutines )
+        {
+            StopCoroutine ( item );
+        }
+        coroutines = new ArrayList ();
         foreach ( var item in enemyes )
         {
             item.gameObject.SetActive ( true );
