@@ -183,16 +183,14 @@ public class AbbysManager : MonoBehaviour
 
     public GameObject GetBomb()
     {
-        // Picks a bomb from the first two slots of interactiveObj by truncating a random value.
-        // For example, 0.7 * 2 = 1.4 gives index 1.
-        return interactiveObj[(int)(UnityEngine.Random.value * 2)];
+        // Picks a bomb from the first two slots of interactiveObj.
+        return interactiveObj[UnityEngine.Random.Range(0, 2)];
     }
 
     public GameObject GetMoveShip()
     {
         // The +2 offset skips the two bomb slots, so moving platforms must sit at indices 2 to 4.
-        // For example, 0.5 * 3 = 1.5 truncates to 1, giving index 3.
-        return interactiveObj[(int)(UnityEngine.Random.value * 3)+2];
+        return interactiveObj[UnityEngine.Random.Range(0, 3)+2];
     }
 
 

@@ -71,9 +71,7 @@ public class AbbysRoomManager : RoomManager {
 
 		if (Random.value < 0.35f) {
 			if (abbysRoomSpawnPoints.moveShipPoints.Length > 0) {
-				// Random.value lies in [0,1), so the cast index stays in range; with 4 points,
-				// 0.99 * 4 gives 3.
-				MoveShipP moveShip = abbysRoomSpawnPoints.moveShipPoints[(int) (Random.value * abbysRoomSpawnPoints.moveShipPoints.Length)];
+				MoveShipP moveShip = abbysRoomSpawnPoints.moveShipPoints[Random.Range(0, abbysRoomSpawnPoints.moveShipPoints.Length)];
 				Instantiate(AbbysManager.Instance.GetMoveShip(), moveShip.transform.position, new Quaternion(0, 0, 0, 0), transform);
 			}
 		}
@@ -85,7 +83,7 @@ public class AbbysRoomManager : RoomManager {
 
 		if (Random.value < 0.35f) {
 			if (abbysRoomSpawnPoints.bombPoints.Length > 0) {
-				BombPoint bombPoint = abbysRoomSpawnPoints.bombPoints[(int) (Random.value * abbysRoomSpawnPoints.bombPoints.Length)];
+				BombPoint bombPoint = abbysRoomSpawnPoints.bombPoints[Random.Range(0, abbysRoomSpawnPoints.bombPoints.Length)];
 				Instantiate(AbbysManager.Instance.GetBomb(), bombPoint.transform.position, new Quaternion(0, 0, 0, 0), transform);
 			}
 		}
@@ -108,8 +106,8 @@ public class AbbysRoomManager : RoomManager {
 		// Non-short-circuit &, so svetoforPoints is read even when ifSvetofor is false and must
 		// not be null.
 		if (abbysWawes.ifSvetofor & abbysRoomSpawnPoints.svetoforPoints.Length > 0) {
-			var position = abbysRoomSpawnPoints.svetoforPoints[(int) (Random.value * abbysRoomSpawnPoints.svetoforPoints.Length)].transform.position;
-			var someObj = AbbysManager.Instance.svetofors[(int)(Random.value * AbbysManager.Instance.svetofors.Length)];
+			var position = abbysRoomSpawnPoints.svetoforPoints[Random.Range(0, abbysRoomSpawnPoints.svetoforPoints.Length)].transform.position;
+			var someObj = AbbysManager.Instance.svetofors[Random.Range(0, AbbysManager.Instance.svetofors.Length)];
 			svetofor = Instantiate(someObj, position, someObj.transform.localRotation, transform).GetComponent<SvetoforBase>();
 		}
 	}
@@ -249,7 +247,7 @@ public class AbbysRoomManager : RoomManager {
 			return;
 		}
 		
-		EnemyControllerBase oneEnemy = availableEnemys[(int) (Random.value * availableEnemys.Count)];
+		EnemyControllerBase oneEnemy = availableEnemys[Random.Range(0, availableEnemys.Count)];
 
 		oneEnemy.gameObject.SetActive(true);
 		oneEnemy.Reboot();
@@ -276,7 +274,7 @@ public class AbbysRoomManager : RoomManager {
 	}
 	
 	private Vector3 GetAbbysPoint() {
-		return abbysRoomSpawnPoints.enemySpawnPoints[(int) (Random.value * abbysRoomSpawnPoints.enemySpawnPoints.Length)].transform.position;
+		return abbysRoomSpawnPoints.enemySpawnPoints[Random.Range(0, abbysRoomSpawnPoints.enemySpawnPoints.Length)].transform.position;
 	}
 	
 	public void SetAbbysRoom(AbbysRoomSpawnPoints someAbbysRoomSpawnPoints) {

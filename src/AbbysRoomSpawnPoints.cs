@@ -82,6 +82,6 @@ public class AbbysRoomSpawnPoints : MonoBehaviour
 	}
 
 	public Vector3 GetRandomSpawnPoint() {
-		return enemySpawnPoints[(int)(Random.value * enemySpawnPoints.Length)].transform.position;
+		return enemySpawnPoints[Random.Range(0, enemySpawnPoints.Length)].transform.position;
 	}
 }

@@ -241,11 +241,9 @@ public class DreamRoomManager : RoomManager
         }
 
         if ( ent.Count == 0 ) { return; }
-        // Random.value can reach 1.0, which would index one past the end, e.g. 3 entries give
-        // index 3.
-        var rand = Random.value * ent.Count;
+        var rand = Random.Range ( 0, ent.Count );
 
-        EnemyControllerBase item2 = ent[(int)rand];
+        EnemyControllerBase item2 = ent[rand];
         item2.gameObject.SetActive ( true );
         // Activated before Reboot and toggled off and on afterwards so the enemy's enable handlers
         // run again.
@@ -277,9 +275,8 @@ public class DreamRoomManager : RoomManager
     {
         if ( ifAbbysRoom )
         {
-            // Needs SetAbbysRoom to have supplied spawn points; the same Random.value edge can
-            // index past the end.
-            item.gameObject.transform.position = enemySpawnPoints[ (int)(Random.value * enemySpawnPoints.Length )].transform.position;
+            // Needs SetAbbysRoom to have supplied spawn points.
+            item.gameObject.transform.position = enemySpawnPoints[ Random.Range ( 0, enemySpawnPoints.Length ) ].transform.position;
         }
     }
 

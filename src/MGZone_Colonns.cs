@@ -168,11 +168,10 @@ public class MGZone_Colonns : MGZoneBase
 
         for (int i = 0; i < startStepsGame; i ++)
         {
-            // Random.value can return 1.0, which would index past the list end.
             if (ifTwoColors)
-                rulesColors[i] = new int[] { ((int)variants[(int)(Random.value * variants.Count)]), ((int)variants[(int)(Random.value * variants.Count)]) };
+                rulesColors[i] = new int[] { ((int)variants[Random.Range(0, variants.Count)]), ((int)variants[Random.Range(0, variants.Count)]) };
             else
-                rulesColors[i] = new int[] { ((int)variants[(int)(Random.value * variants.Count)]) };
+                rulesColors[i] = new int[] { ((int)variants[Random.Range(0, variants.Count)]) };
         }
     }
 

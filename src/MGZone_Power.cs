@@ -152,7 +152,7 @@ public class MGZone_Power : DreamRoomManager
     {
         ifGameFinished = true;
         if (PosToKey != null)
-            Instantiate(Key, PosToKey.position, new Quaternion(0, 0, 0, 0));
+            Instantiate(Key, PosToKey.position, Quaternion.identity);
         if (doorToOpen != null)
             doorToOpen.SendMessage("openDoorFromPuzzle", true);
     }
