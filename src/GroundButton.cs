@@ -59,9 +59,9 @@ public class GroundButton : MonoBehaviour
 
     void Update()
     {
-        // Applies changes only when the count moved, so sounds and door messages are not repeated
-        // every frame.
-        if (pushNumOld == pushNum)
+        // Applies changes only when the plate goes from empty to pressed or back, so sounds and
+        // door messages are not repeated every frame or for a second occupant.
+        if (pushNumOld == pushNum || (pushNumOld > 0 && pushNum > 0))
         {
             return;
         }
