@@ -4,7 +4,7 @@ public class FallenBlock : MonoBehaviour {
     public LayerMask CollisionMask;
     public int Damage;
     /// <summary>
-    /// Downward distance per frame. It is copied into speed once, in Start.
+    /// Downward distance per frame. It grows by 0.1 % each frame and is copied into speed.
     /// </summary>
     public float speedY = 0.2f;
     private float RandomNum;
@@ -28,6 +28,7 @@ public class FallenBlock : MonoBehaviour {
         if (ifFall){
             transform.position -= speed;
             speedY *= 1.001f;
+            speed.y = speedY;
             // Ground level is y = 0. The block is snapped there and stops for good.
             if (transform.position.y < 0){
                 transform.position = new Vector3(transform.position.x, 0, transform.position.z);

@@ -32,6 +32,7 @@ public class FallenBomb : MonoBehaviour {
         if (ifFall){
             transform.position -= speed;
             speedY *= 1.001f;
+            speed.y = speedY;
             // On reaching y = 0 the bomb arms. Its collider is live for 1 second, then the bomb is
             // destroyed.
             if (transform.position.y < 0){

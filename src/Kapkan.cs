@@ -47,6 +47,7 @@ public class Kapkan : BaseMagic
                 Instantiate(freeEffect, transform.position, transform.rotation);
                 Destroy(iceObject);
                 Destroy(gameObject, 0.03f);
+                enabled = false;
             }
         }
         else

@@ -29,8 +29,8 @@ public class ManySideBullets : MonoBehaviour {
         BaseMagic someScript = obj.GetComponent<BaseMagic>();
         Vector3 dir;
         if (!ifBuket)
-            dir = Quaternion.Euler(0, 360 / someInt2 * someInt + startAngle, 0) * Vector3.right;
-        else dir = Quaternion.Euler(0, 120 / someInt2 * someInt+30 - 120 / someInt2/2, 0) * Vector3.right;
+            dir = Quaternion.Euler(0, 360f / someInt2 * someInt + startAngle, 0) * Vector3.right;
+        else dir = Quaternion.Euler(0, 120f / someInt2 * someInt+30 - 120f / someInt2/2, 0) * Vector3.right;
         if(yRotate)someScript.setVelosity(dir.normalized);
         else someScript.velosity = dir.normalized;
         // Fan and pause modes need the bullet to carry an Arrow component.
