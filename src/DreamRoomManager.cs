@@ -135,8 +135,6 @@ public class DreamRoomManager : RoomManager
 
     private void SetActiveZoneEnemyes ()
     {
-        coroutines = new ArrayList ();
-
         // The first enemy of a wave appears at once; the rest come within two seconds.
         for ( int i = 0; i < Waves[ nowWaveNum ].enemyes.Length; i++ )
         {
@@ -165,6 +163,11 @@ public class DreamRoomManager : RoomManager
             }
             else
             {
+                // Counted at spawn, so killing the first enemy cannot end the wave while these wait.
+                if ( !item.CheckIfNoEnemyCount () )
+                {
+                    AddEnemy ();
+                }
                 var coroutine = ActivateEnemyWithRandomTime ( item );
                 coroutines.Add ( coroutine );
                 StartCoroutine ( coroutine );
@@ -238,11 +241,9 @@ public class DreamRoomManager : RoomManager
         }
 
         if ( ent.Count == 0 ) { return; }
-        // Random.value can reach 1.0, which would index one past the end, e.g. 3 entries give
-        // index 3.
-        var rand = Random.value * ent.Count;
+        var rand = Random.Range ( 0, ent.Count );
 
-        EnemyControllerBase item2 = ent[(int)rand];
+        EnemyControllerBase item2 = ent[rand];
         item2.gameObject.SetActive ( true );
         // Activated before Reboot and toggled off and on afterwards so the enemy's enable handlers
         // run again.
@@ -267,10 +268,6 @@ public class DreamRoomManager : RoomManager
             item.gameObject.SetActive ( true );
 
             item.SetHitColorFromRoom(roomColor);
-            if ( !item.CheckIfNoEnemyCount () )
-            {
-                AddEnemy ();
-            }
         }
     }
 
@@ -278,9 +275,8 @@ public class DreamRoomManager : RoomManager
     {
         if ( ifAbbysRoom )
         {
-            // Needs SetAbbysRoom to have supplied spawn points; the same Random.value edge can
-            // index past the end.
-            item.gameObject.transform.position = enemySpawnPoints[ (int)(Random.value * enemySpawnPoints.Length )].transform.position;
+            // Needs SetAbbysRoom to have supplied spawn points.
+            item.gameObject.transform.position = enemySpawnPoints[ Random.Range ( 0, enemySpawnPoints.Length ) ].transform.position;
         }
     }
 
@@ -540,6 +536,11 @@ public class DreamRoomManager : RoomManager
         spawnTimer = 0f;
         nowWaveNum = 0;
         EnemyesNum = 0;
+        foreach ( IEnumerator item in coroutines )
+        {
+            StopCoroutine ( item );
+        }
+        coroutines = new ArrayList ();
         foreach ( var item in enemyes )
         {
             item.gameObject.SetActive ( true );

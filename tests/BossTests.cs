@@ -369,7 +369,8 @@ public class BossTests : GameTest
         var zone = rules.GetComponent<DreamRoomManager>();
         Assert.True(zone.DoorsOpened);
         Assert.Equal("attack", pieces[0].State.AIStatus);
-        Assert.True(Engine.RunUntil(() => zone.EnemyesNum == 3, 1.1f));
+        Assert.Equal(3, zone.EnemyesNum);
+        Engine.Run(1f);
         var king = pieces.OfType<ControllerKing>().Single();
         var tura = pieces.OfType<ControllerTura>().Single();
         var laser = ((QueenMelee)pieces.OfType<ControllerQueen>().Single()._EnemyMelee).Magic;
@@ -573,7 +574,7 @@ public class BossTests : GameTest
         Engine.Frame();
     }
 
-    // J38: mashing fills the door QTE and, after a glitch, moves the boss on; the boss's QTE, armed by its clip, takes QTE strikes; a door QTE's timeout ends the QTE.
+    // J38: mashing fills the door QTE and, after a glitch, moves the boss on; the boss's QTE, armed by its clip, takes QTE strikes; a door QTE's timeout ends the QTE and tells the boss it failed.
     [Fact]
     public void QteMashingFillsTheBarAndMovesTheBossOn()
     {
@@ -613,9 +614,11 @@ public class BossTests : GameTest
         Engine.Run(4f);
         Assert.Equal(2, Count("Knock"));
         Assert.Equal(1, zone.nowFazaNum);
+        boss.fazaNum = 2;
         room.StartNextFaza(0);
         Engine.Run(4f);
         Assert.False(gm.ifQteGame);
+        Assert.Equal("toIdle", boss.someState);
 
         var bossQte = Object.FindObjectOfType<QteOneButBoss>();
         Press();

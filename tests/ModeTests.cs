@@ -36,6 +36,10 @@ public class ModeTests : GameTest
         var board = StatsAndAchievements.Instance.leaderboardName = "Arena J44";
         Walk(Vector3.right, () => SteamUserStats.GetLeaderboardScore(board) > 0);
         Assert.InRange(SteamUserStats.GetLeaderboardScore(board), (int)Gm.arenaTime - 1, (int)Gm.arenaTime);
+        StatsAndAchievements.Instance.leaderboardName = "Arena J44 again";
+        Decoy(Gm.Player.transform.position);
+        Engine.Frame();
+        Assert.Equal(0, SteamUserStats.GetLeaderboardScore("Arena J44 again"));
         Assert.Equal(1f, Time.timeScale);
         Engine.Run(6.9f);
         Assert.Equal("Arena", SceneManager.GetActiveScene().name);
@@ -171,10 +175,10 @@ public class ModeTests : GameTest
         Assert.All(absorbs, a => Assert.True(a.ifActivated));
         var grunts = room.enemyes;
         Assert.All(grunts, g => Assert.Equal(new Vector3(4, 0, -12), g.transform.position));
-        Engine.Run(1.1f);
         Assert.Equal(2, room.EnemyesNum);
         Kill(grunts[0]);
-        Assert.False(door.ifDoorOpened);
+        Assert.False(grunts[1].gameObject.activeSelf || door.ifDoorOpened);
+        Engine.Run(1.1f);
         Kill(grunts[1]);
         Assert.True(door.ifDoorOpened);
         Assert.Same(floor, Gm.roomManager);
