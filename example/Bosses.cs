@@ -45,7 +45,7 @@ public static partial class Scenes
         return Add<BossFinalZone>(go, z => { z.CollisionMask = 1 << PlayerLayer; z.bossController = boss; z.bossMusNum = music; });
     }
 
-    // ---- J30: the first boss: falling rocks, spawns, two sweeping guns, cover bombing ----
+    // ---- the first boss: falling rocks, spawns, two sweeping guns, cover bombing ----
     public static Boss PhaseBoss()
     {
         var root = Obj("Boss1");
@@ -68,7 +68,7 @@ public static partial class Scenes
         });
     }
 
-    // ---- J31: the head-and-hands boss ----
+    // ---- the head-and-hands boss ----
     public static BossController HeadHandsBoss(Vector3 position)
     {
         var root = Obj("HeadHandsBoss", null, position);
@@ -122,7 +122,7 @@ public static partial class Scenes
         return Add<EnterZoneTrigger>(go, t => { t.CollisionMask = 1 << PlayerLayer; t.objectToMessage = target; });
     }
 
-    // ---- J32: the baby boss among its candles ----
+    // ---- the baby boss among its candles ----
     public static BossBabyController BabyBoss(Vector3 position)
     {
         var root = Obj("BabyBoss", null, position);
@@ -151,7 +151,7 @@ public static partial class Scenes
         });
     }
 
-    // ---- J33: the shield crab and its bomb tree, the first wave of a fight zone ----
+    // ---- the shield crab and its bomb tree, the first wave of a fight zone ----
     public static ShieldCrabController ShieldCrab(Vector3 position, out DreamRoomManager zone)
     {
         var room = Room("CrabRoom", Vector3.zero, true);
@@ -189,7 +189,7 @@ public static partial class Scenes
         return go;
     }
 
-    // ---- J34: the gold throne, its prospector, its chains and the mine cart, inside the arena (loot lands in it) ----
+    // ---- the gold throne, its prospector, its chains and the mine cart, inside the arena (loot lands in it) ----
     public static GoldTronController GoldThrone(Vector3 position)
     {
         var arena = Obj("GoldArena", null, position);
@@ -242,7 +242,7 @@ public static partial class Scenes
         return throne;
     }
 
-    // ---- J35/J36: the chess rooms ----
+    // ---- the chess rooms ----
     static GameObject PiecePrefab<T, M>(string name, Action<T> set, Action<M> setMelee) where T : ShahmatController where M : EnemyMeleeBase
     {
         var go = Body<AIState, HealthEnemy>(name, 100);
@@ -340,7 +340,7 @@ public static partial class Scenes
         });
     }
 
-    // ---- J37: the Stan finale: the boss, its arena stones with their plate and key, and the dialogue before the second fight ----
+    // ---- the Stan finale: the boss, its arena stones with their plate and key, and the dialogue before the second fight ----
     static T Stone<T>(string name, Vector3 position, ZoneWithSpawn zone, params GameObject[] spawn) where T : StoneStanArena
     {
         var go = Obj(name, null, position);
@@ -390,7 +390,7 @@ public static partial class Scenes
         return stan;
     }
 
-    // ---- J38: the door QTE of the head-and-hands fight, and the boss's own QTE in reach of the player ----
+    // ---- the door QTE of the head-and-hands fight, and the boss's own QTE in reach of the player ----
     public static QteRoomController QteRoom(BossControllerBase boss, Vector3 position)
     {
         var go = Obj("QteRoom", null, position);

@@ -11,7 +11,7 @@ public class BossTests : GameTest
 
     static GUIManager Gui => GUIManager.Instance;
 
-    // J30: fallen (2 s) -> spawn (4 s) -> guns (10 s) -> cover bombing (6 s) -> fallen again.
+    // Fallen (2 s) -> spawn (4 s) -> guns (10 s) -> cover bombing (6 s) -> fallen again.
     [Fact]
     public void PhaseBossCyclesThroughItsAttacks()
     {
@@ -41,7 +41,7 @@ public class BossTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J31: the boss zone spawns an enemy of its phase's types each spawnTime while fewer than four live; ending it kills them.
+    // The boss zone spawns an enemy of its phase's types each spawnTime while fewer than four live; ending it kills them.
     [Fact]
     public void BossZoneSpawnsUpToFourEnemiesOfItsPhase()
     {
@@ -88,7 +88,7 @@ public class BossTests : GameTest
         return null;
     }
 
-    // J31: each third of the health kills the slamming hand; then the head's laser, its death and the way out.
+    // Each third of the health kills the slamming hand; then the head's laser, its death and the way out.
     [Fact]
     public void HeadAndHandsBossLosesAHandAtEachThirdThenItsHead()
     {
@@ -137,7 +137,7 @@ public class BossTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J32: the baby is hurt only while it cries in the dark; a second baby at half health; the room opens at its death.
+    // The baby is hurt only while it cries in the dark; a second baby at half health; the room opens at its death.
     [Fact]
     public void BabyBossCanBeHurtOnlyWhileItCriesInTheDark()
     {
@@ -199,7 +199,7 @@ public class BossTests : GameTest
         }, 30f));
     }
 
-    // J33: the crab's jumps grow bombs until the tree is full, then its big hit detonates them; the big bomb launched at it hurts it; a room restart gives back the first crab.
+    // The crab's jumps grow bombs until the tree is full, then its big hit detonates them; the big bomb launched at it hurts it; a room restart gives back the first crab.
     [Fact]
     public void ShieldCrabJumpsGrowBombsUntilItsBigHitAndRestartsAsItBegan()
     {
@@ -255,7 +255,7 @@ public class BossTests : GameTest
 
     static int Playing(string clip) => SoundManager.Instance.GetComponentsInChildren<AudioSource>().Count(a => a.clip != null && a.clip.name == clip);
 
-    // J34: loot thrown by the prospector is slammed by the throne, which reacts to its kind; a launched bomb and broken chains kill it.
+    // Loot thrown by the prospector is slammed by the throne, which reacts to its kind; a launched bomb and broken chains kill it.
     [Fact]
     public void GoldThroneReactsToLootAndFallsToBombAndChains()
     {
@@ -323,7 +323,7 @@ public class BossTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J34: before the fight green hits push the mine cart from rail to rail; it fills with gold and at the last rail the throne takes it.
+    // Before the fight green hits push the mine cart from rail to rail; it fills with gold and at the last rail the throne takes it.
     [Fact]
     public void MineCartPushedToTheEndIsTakenByTheThrone()
     {
@@ -357,7 +357,7 @@ public class BossTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J35: chess pieces take turns, never the same twice running; a fallen piece leaves the turns; the room opens when all fall.
+    // Chess pieces take turns, never the same twice running; a fallen piece leaves the turns; the room opens when all fall.
     [Fact]
     public void ChessPiecesTakeTurnsUntilAllFall()
     {
@@ -418,7 +418,7 @@ public class BossTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J36: spikes take half the pair's shared health and one piece; the other goes mad; the charged statue takes the rest.
+    // Spikes take half the pair's shared health and one piece; the other goes mad; the charged statue takes the rest.
     [Fact]
     public void TuraPairSharesItsHealthAndTheLastGoesMad()
     {
@@ -490,7 +490,7 @@ public class BossTests : GameTest
         Input.SetAxis("Vertical", 0);
     }
 
-    // J37: Stan loses a point a hit among companions and helpers; stones break by hits, plate or key; the dialogue after moves Stan 2.
+    // Stan loses a point a hit among companions and helpers; stones break by hits, plate or key; the dialogue after moves Stan 2.
     [Fact]
     public void StanFinaleStonesHitsAndTheDialogueAfter()
     {
@@ -574,7 +574,7 @@ public class BossTests : GameTest
         Engine.Frame();
     }
 
-    // J38: mashing fills the door QTE and, after a glitch, moves the boss on; the boss's QTE, armed by its clip, takes QTE strikes; a door QTE's timeout ends the QTE and tells the boss it failed.
+    // Mashing fills the door QTE and, after a glitch, moves the boss on; the boss's QTE, armed by its clip, takes QTE strikes; a door QTE's timeout ends the QTE and tells the boss it failed.
     [Fact]
     public void QteMashingFillsTheBarAndMovesTheBossOn()
     {

@@ -16,7 +16,7 @@ public class CoreTests : GameTest
 
     static string Music() => SoundManager.Instance.transform.Cast<Transform>().Select(t => t.name).LastOrDefault(n => n.StartsWith("mus_"));
 
-    // J01: a level start reads difficulty, weapons, inventory and buffs after its seven frames; rabbit buff shown by SetBuff(true) (#4)
+    // A level start reads difficulty, weapons, inventory and buffs after its seven frames; rabbit buff shown by SetBuff(true)
     [Fact]
     public void LevelStartReadsTheSessionState()
     {
@@ -44,7 +44,7 @@ public class CoreTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J01: music by scene name, hard mode kept without the pref, the crocko buff alone, and the reload on applied save data
+    // Music by scene name, hard mode kept without the pref, the crocko buff alone, and the reload on applied save data
     [Fact]
     public void SceneSetupFollowsTheSceneAndTheSaveData()
     {
@@ -70,7 +70,7 @@ public class CoreTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J02: the cursor hangs on the player; aim input turns it, a flipped player mirrors it, no input keeps the last aim
+    // The cursor hangs on the player; aim input turns it, a flipped player mirrors it, no input keeps the last aim
     [Fact]
     public void AimTurnsTheCursorAndKeepsTheLastAim()
     {
@@ -96,7 +96,7 @@ public class CoreTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J02: the second player's cursor and aim are its own
+    // The second player's cursor and aim are its own
     [Fact]
     public void SecondPlayerAimsOnItsOwn()
     {
@@ -113,7 +113,7 @@ public class CoreTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J03: the pause button stops time behind the pause screen and a second press resumes
+    // The pause button stops time behind the pause screen and a second press resumes
     [Fact]
     public void PauseButtonStopsAndResumesTime()
     {
@@ -131,7 +131,7 @@ public class CoreTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J03: no pause in a dialogue zone; slow motion holds its factor, ignores a second request and fires the held shake at its end
+    // No pause in a dialogue zone; slow motion holds its factor, ignores a second request and fires the held shake at its end
     [Fact]
     public void SlowMotionHoldsItsShakeAndPauseWaitsOutDialogue()
     {
@@ -159,7 +159,7 @@ public class CoreTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J04: a deadly hit shows the restart screen and turns the room off; restart loads the level-start save
+    // A deadly hit shows the restart screen and turns the room off; restart loads the level-start save
     [Fact]
     public void DeathThenRestartLoadsTheLevelStart()
     {
@@ -183,7 +183,7 @@ public class CoreTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J04: restart takes the last checkpoint (slot 0) at normal speed, arena restarts the arena, leaving a pause goes to the menu
+    // Restart takes the last checkpoint (slot 0) at normal speed, arena restarts the arena, leaving a pause goes to the menu
     [Fact]
     public void RestartAndLeavePickTheirScene()
     {
@@ -214,7 +214,7 @@ public class CoreTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J05: a door into the hospital turns the real world on: no map, no HUD, hospital skin, no attacks; back to the dream shows them
+    // A door into the hospital turns the real world on: no map, no HUD, hospital skin, no attacks; back to the dream shows them
     [Fact]
     public void HospitalDoorSwitchesToTheRealWorld()
     {

@@ -43,7 +43,7 @@ public class EnemyTests : GameTest
         return done();
     }
 
-    // J20: a grunt spawned by its room strikes the player, dies under the player's sword; the room clears and it leaves sound, part and head.
+    // A grunt spawned by its room strikes the player, dies under the player's sword; the room clears and it leaves sound, part and head.
     [Fact]
     public void GruntFightsAndDiesInItsRoom()
     {
@@ -78,7 +78,7 @@ public class EnemyTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J20: attacks need stamina above 50; a hit shocks for its stun time, frost holds the grunt for frostTime; a push counts once per attack.
+    // Attacks need stamina above 50; a hit shocks for its stun time, frost holds the grunt for frostTime; a push counts once per attack.
     [Fact]
     public void GruntStaminaShockFrostAndKnockBack()
     {
@@ -122,7 +122,7 @@ public class EnemyTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J20: in a coloured room only hits of its colour (or colourless ones) count, a shield asks for its own; a room restart revives the dead grunt.
+    // In a coloured room only hits of its colour (or colourless ones) count, a shield asks for its own; a room restart revives the dead grunt.
     [Fact]
     public void GruntColourRuleAndReboot()
     {
@@ -156,7 +156,7 @@ public class EnemyTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J20: the worm waits still then charges with its sound; the line worm's push bounces off a wall leaving trails; the baby's add cannot be killed.
+    // The worm waits still then charges with its sound; the line worm's push bounces off a wall leaving trails; the baby's add cannot be killed.
     [Fact]
     public void WormVariants()
     {
@@ -191,7 +191,7 @@ public class EnemyTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J21: the lancer blocks every hit but those landing while it winds up a counter-attack on the player close by; dead, its room clears.
+    // The lancer blocks every hit but those landing while it winds up a counter-attack on the player close by; dead, its room clears.
     [Fact]
     public void LancerIsHurtOnlyWhileWindingUp()
     {
@@ -216,7 +216,7 @@ public class EnemyTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J22: the room makes its caster fire; the beam is cut short by the wall behind the player, hurts, lasts LaserTime; dead, it throws its part away.
+    // The room makes its caster fire; the beam is cut short by the wall behind the player, hurts, lasts LaserTime; dead, it throws its part away.
     [Fact]
     public void LaserCasterFiresWithItsRoom()
     {
@@ -271,7 +271,7 @@ public class EnemyTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J23: the boomber waits until the player comes near, teleports away unhurt, then throws three bombs after their warnings; damage kills it.
+    // The boomber waits until the player comes near, teleports away unhurt, then throws three bombs after their warnings; damage kills it.
     [Fact]
     public void BoomberTeleportsAndThrowsThreeBombs()
     {
@@ -316,7 +316,7 @@ public class EnemyTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J24: the archer counts once in its room, shoots along the line fixed when its attack began, and dead, clears the room.
+    // The archer counts once in its room, shoots along the line fixed when its attack began, and dead, clears the room.
     [Fact]
     public void ArcherShootsAlongTheLineItAimedAt()
     {
@@ -343,7 +343,7 @@ public class EnemyTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J25: the bull charges along x through the player (80 and a shove), is stunned by the wall behind at speed, and only then takes hits until it dies.
+    // The bull charges along x through the player (80 and a shove), is stunned by the wall behind at speed, and only then takes hits until it dies.
     [Fact]
     public void BullChargesIntoTheWallAndIsHurtOnlyStunned()
     {
@@ -371,7 +371,7 @@ public class EnemyTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J26: a flyer in view drops bombs on the ground under it, one far away stays idle; killed, it is revived by its endless room later on.
+    // A flyer in view drops bombs on the ground under it, one far away stays idle; killed, it is revived by its endless room later on.
     [Fact]
     public void FlyerDropsBombsAndIsRevivedByItsRoom()
     {
@@ -401,7 +401,7 @@ public class EnemyTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J27: the sunk spawner sends out up to two hopping bombs; one kicked back into it knocks it out, it rises and stands, and dies to the sword.
+    // The sunk spawner sends out up to two hopping bombs; one kicked back into it knocks it out, it rises and stands, and dies to the sword.
     [Fact]
     public void KickedBombKnocksOutTheSpawner()
     {
@@ -434,7 +434,7 @@ public class EnemyTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J28: the popcorn bites the player within 1 unit at most every 0.5 s, keeps within 3 units of its spawn, and dies to the sword into coins.
+    // The popcorn bites the player within 1 unit at most every 0.5 s, keeps within 3 units of its spawn, and dies to the sword into coins.
     [Fact]
     public void PopCornBitesWandersAndDropsCoins()
     {
@@ -461,7 +461,7 @@ public class EnemyTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J29: Stan's helper walks off and goes; the crock swoops on the player and fires three bullets apart, the demon leaves three fire cells on the player, the rabbit one on the 2.56 grid.
+    // Stan's helper walks off and goes; the crock swoops on the player and fires three bullets apart, the demon leaves three fire cells on the player, the rabbit one on the 2.56 grid.
     [Fact]
     public void CompanionsSwoopOnThePlayer()
     {

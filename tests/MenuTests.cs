@@ -41,7 +41,7 @@ public class MenuTests : GameTest
         return go;
     }
 
-    // J39: the line mini-game counts a try per press, a good one inside the safe zone, once per pass.
+    // The line mini-game counts a try per press, a good one inside the safe zone, once per pass.
     [Fact]
     public void LineGameCountsTriesAndHitsInTheSafeZone()
     {
@@ -77,7 +77,7 @@ public class MenuTests : GameTest
         Assert.StartsWith("3/3    66.66", game.tryesText.text);
     }
 
-    // J39: the phone's name picker: a name opens the scroller, back returns to the names, back again closes the screens.
+    // The phone's name picker: a name opens the scroller, back returns to the names, back again closes the screens.
     [Fact]
     public void NamePickerGoesBackStepByStep()
     {
@@ -107,7 +107,7 @@ public class MenuTests : GameTest
         Assert.True(ui.namesBut[1].activeSelf);
     }
 
-    // J48: New Game keeps the settings, wipes the progress, fades out and loads the intro.
+    // New Game keeps the settings, wipes the progress, fades out and loads the intro.
     [Fact]
     public void NewGameKeepsSettingsWipesProgressAndLoadsIntro()
     {
@@ -138,7 +138,7 @@ public class MenuTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J48: Continue loads the saved level after the fade and applies the saved data there.
+    // Continue loads the saved level after the fade and applies the saved data there.
     [Fact]
     public void ContinueLoadsTheSavedLevelWithItsData()
     {
@@ -150,7 +150,7 @@ public class MenuTests : GameTest
         Assert.Equal("3,12,", GameManager.Instance.inventoryItems);
     }
 
-    // J48: Clear Save wipes every pref, hides Continue, locks the arena and grants the "miss" achievement.
+    // Clear Save wipes every pref, hides Continue, locks the arena and grants the "miss" achievement.
     [Fact]
     public void ClearSaveWipesEverythingAndHidesContinue()
     {
@@ -169,7 +169,7 @@ public class MenuTests : GameTest
         Assert.True(got);
     }
 
-    // J48: a saved language comes back at start and the arrows step on from it (slip #8); the carousel wraps.
+    // A saved language comes back at start and the arrows step on from it; the carousel wraps.
     [Fact]
     public void LanguageCarouselStartsFromTheSavedLanguageAndWraps()
     {
@@ -192,7 +192,7 @@ public class MenuTests : GameTest
         Assert.Equal("Default", Localization.Language);
     }
 
-    // J48: the volume screen: steps of 0.1 clamped to 0..1, drawn as line widths; back returns to the main screen.
+    // The volume screen: steps of 0.1 clamped to 0..1, drawn as line widths; back returns to the main screen.
     [Fact]
     public void VolumeScreenStepsAndClamps()
     {
@@ -214,7 +214,7 @@ public class MenuTests : GameTest
         Assert.False(menu.ChangeVolumeScreen.activeSelf);
     }
 
-    // J48: Credits from the menu: the credits roll without an ending and lead back to the menu.
+    // Credits from the menu: the credits roll without an ending and lead back to the menu.
     [Fact]
     public void CreditsFromTheMenuSkipTheEnding()
     {
@@ -229,7 +229,7 @@ public class MenuTests : GameTest
         Assert.True(Engine.RunUntil(() => Scene == "MainMenu", 25f));
     }
 
-    // J49: volumes from the prefs in dB, idle music in a level, sounds only within 14 units, unknown names logged.
+    // Volumes from the prefs in dB, idle music in a level, sounds only within 14 units, unknown names logged.
     [Fact]
     public void SoundManagerSetsVolumesPlaysMusicAndNearSounds()
     {
@@ -269,7 +269,7 @@ public class MenuTests : GameTest
         return go;
     }
 
-    // J49: idle tracks chain in real time until the music is stopped, looping music does not; groups play in turn; a second manager goes away.
+    // Idle tracks chain in real time until the music is stopped, looping music does not; groups play in turn; a second manager goes away.
     [Fact]
     public void MusicChainsGroupsRotateAndOneManagerStays()
     {

@@ -10,7 +10,7 @@ public class ModeTests : GameTest
 {
     static ArenaZoneWithSpawn ArenaZone(string name) => Object.FindObjectsOfType<ArenaZoneWithSpawn>().First(z => z.name == name);
 
-    // J44: an arena zone spawns on its timer up to the level's total and ends once they are down; the end posts the time and leaves
+    // An arena zone spawns on its timer up to the level's total and ends once they are down; the end posts the time and leaves
     [Fact]
     public void ArenaZoneSpawnsItsTotalAndTheEndPostsTheTime()
     {
@@ -33,13 +33,13 @@ public class ModeTests : GameTest
         Assert.Equal(((int)Gm.arenaTime).ToString(), GUIManager.Instance.arenaTimeText.text);
         Gm.Player.transform.position = new Vector3(51, 0, 0);
         Time.timeScale = 0.5f;
-        var board = StatsAndAchievements.Instance.leaderboardName = "Arena J44";
+        var board = StatsAndAchievements.Instance.leaderboardName = "Arena board";
         Walk(Vector3.right, () => SteamUserStats.GetLeaderboardScore(board) > 0);
         Assert.InRange(SteamUserStats.GetLeaderboardScore(board), (int)Gm.arenaTime - 1, (int)Gm.arenaTime);
-        StatsAndAchievements.Instance.leaderboardName = "Arena J44 again";
+        StatsAndAchievements.Instance.leaderboardName = "Arena board again";
         Decoy(Gm.Player.transform.position);
         Engine.Frame();
-        Assert.Equal(0, SteamUserStats.GetLeaderboardScore("Arena J44 again"));
+        Assert.Equal(0, SteamUserStats.GetLeaderboardScore("Arena board again"));
         Assert.Equal(1f, Time.timeScale);
         Engine.Run(6.9f);
         Assert.Equal("Arena", SceneManager.GetActiveScene().name);
@@ -48,7 +48,7 @@ public class ModeTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J44: a zone's timer never brings a fifth live enemy
+    // A zone's timer never brings a fifth live enemy
     [Fact]
     public void ArenaZoneKeepsAtMostFourAlive()
     {
@@ -62,7 +62,7 @@ public class ModeTests : GameTest
         Assert.Equal(4, zone.GetComponentsInChildren<EnemyControllerBase>().Length);
     }
 
-    // J44: a column rises on its timer once the zone runs; a hit lowers it and spawns its enemy at a spawn point, but not before the zone starts
+    // A column rises on its timer once the zone runs; a hit lowers it and spawns its enemy at a spawn point, but not before the zone starts
     [Fact]
     public void ArenaColumnRisesAndAHitSpawnsAnEnemy()
     {
@@ -86,7 +86,7 @@ public class ModeTests : GameTest
         Assert.Equal(1, zone.EnemyesNum);
     }
 
-    // J44: the gate swaps its art for any masked body but starts the next level only for the player, once; a restart brings back level one
+    // The gate swaps its art for any masked body but starts the next level only for the player, once; a restart brings back level one
     [Fact]
     public void ArenaGateStartsTheNextLevelForThePlayerOnly()
     {
@@ -115,7 +115,7 @@ public class ModeTests : GameTest
         Assert.NotSame(gm, GameManager.Instance);
     }
 
-    // J45: an abyss room places its absorb objects and traps on its own points at start, then fights its wave like a room (slip 7);
+    // An abyss room places its absorb objects and traps on its own points at start, then fights its wave like a room;
     // its exit door holds the player, moves him in the dark to a room of the door's type and frees him
     [Fact]
     public void AbyssRoomStartsOnTheSpawnPointsItsManagerHandsIt()
@@ -193,7 +193,7 @@ public class ModeTests : GameTest
         Assert.True(Gm.Player.BehaviorState.CanMoveFreely);
     }
 
-    // J47: fly mode hands the camera to a fly object spawned at the player, which the stick moves instead of him; leaving it puts the player where the fly object went
+    // Fly mode hands the camera to a fly object spawned at the player, which the stick moves instead of him; leaving it puts the player where the fly object went
     [Fact]
     public void FlyModeMovesThePlayerToWhereTheFlyObjectWent()
     {

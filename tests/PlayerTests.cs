@@ -90,7 +90,7 @@ public class PlayerTests : GameTest
         Add<LuaTrigger>(s.gameObject, l => l.luaCode = "Variable[\"shrine\"] = 2");
     });
 
-    // J06: a use zone prompts on entry; Use plays the player's action with its toggles and event; the clip's end frees the player.
+    // A use zone prompts on entry; Use plays the player's action with its toggles and event; the clip's end frees the player.
     [Fact]
     public void UseZonePlaysTheActionAndItsEndFreesThePlayer()
     {
@@ -127,7 +127,7 @@ public class PlayerTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J06: a conversation zone talks, then re-arms one second after the talk ends; a quest zone used once stays spent.
+    // A conversation zone talks, then re-arms one second after the talk ends; a quest zone used once stays spent.
     [Fact]
     public void ConversationZoneReArmsAfterTheTalkAndAOnceZoneStaysSpent()
     {
@@ -164,7 +164,7 @@ public class PlayerTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J06: only a damageable body on the mask counts; a first-touch zone acts once on entry; an anima zone plays once; gamepad prompt.
+    // Only a damageable body on the mask counts; a first-touch zone acts once on entry; an anima zone plays once; gamepad prompt.
     [Fact]
     public void ZonesAnswerOnlyThePlayerAndFirstTouchZonesActOnce()
     {
@@ -199,7 +199,7 @@ public class PlayerTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J06: the action ring takes each named button once, puts new ones second, lays them on a circle and focuses the last.
+    // The action ring takes each named button once, puts new ones second, lays them on a circle and focuses the last.
     [Fact]
     public void MindCarouselKeepsOneButtonPerNameOnItsRing()
     {
@@ -233,7 +233,7 @@ public class PlayerTests : GameTest
         Assert.Equal("UIVertical", events.GetComponent<StandaloneInputModule>().verticalAxis);
     }
 
-    // J08: holding Use at a shrine for its time grants the weapon, swaps the art, runs its Lua and removes the shrine.
+    // Holding Use at a shrine for its time grants the weapon, swaps the art, runs its Lua and removes the shrine.
     [Fact]
     public void HoldingUseAtAShrineGrantsItsWeapon()
     {
@@ -260,7 +260,7 @@ public class PlayerTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J08: releasing Use early cancels the hold; leaving stops it; a shrine with no prompt and no art grants on touch.
+    // Releasing Use early cancels the hold; leaving stops it; a shrine with no prompt and no art grants on touch.
     [Fact]
     public void ReleasingOrLeavingCancelsTheHoldAndABareShrineGrantsOnTouch()
     {
@@ -291,7 +291,7 @@ public class PlayerTests : GameTest
         Assert.Equal(3, Gm.weaponsToUse);
     }
 
-    // J08: the quick pickup sets the weapon count in Lua and GameManager, opens the HUD icon and pops up; one without an icon hides its reward; the gift fades and toggles after 2 s.
+    // The quick pickup sets the weapon count in Lua and GameManager, opens the HUD icon and pops up; one without an icon hides its reward; the gift fades and toggles after 2 s.
     [Fact]
     public void QuickPickupSetsTheWeaponCountAndTheFadeGiftTogglesAfterTwoSeconds()
     {
@@ -324,7 +324,7 @@ public class PlayerTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J09: X, X, B builds the rule "XXB" and, once unlocked, throws three claws in a 60-degree fan.
+    // X, X, B builds the rule "XXB" and, once unlocked, throws three claws in a 60-degree fan.
     [Fact]
     public void ThirdPressOfXXBThrowsThreeClaws()
     {
@@ -344,7 +344,7 @@ public class PlayerTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J09: X hits for the gold damage with gold xp and knock-back, now and then a double critical; Y hits for 1 and never crits; god mode hits 200.
+    // X hits for the gold damage with gold xp and knock-back, now and then a double critical; Y hits for 1 and never crits; god mode hits 200.
     [Fact]
     public void WeaponHitsDealColourDamageCritsAndGodMode()
     {
@@ -385,7 +385,7 @@ public class PlayerTests : GameTest
         Assert.Equal(1, Count("BigHitEffect"));
     }
 
-    // J09: A as third press after a locked XX or an unmatched XY dashes; unlocked XXA throws its line 2.5 ahead and dashes; kick, magic and QTE follow their events.
+    // A as third press after a locked XX or an unmatched XY dashes; unlocked XXA throws its line 2.5 ahead and dashes; kick, magic and QTE follow their events.
     [Fact]
     public void ThirdPressARulesKickMagicAndQteStrike()
     {
@@ -442,7 +442,7 @@ public class PlayerTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J10: the cast fireball flies along the aim, hurts what it passes and turns back from a wall.
+    // The cast fireball flies along the aim, hurts what it passes and turns back from a wall.
     [Fact]
     public void CastFireballHurtsAndBouncesOffAWall()
     {
@@ -461,7 +461,7 @@ public class PlayerTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J10: claws fly out, wait at a wall, come home to the player and end; outward hits use Damage, returning ones DamageBack.
+    // Claws fly out, wait at a wall, come home to the player and end; outward hits use Damage, returning ones DamageBack.
     [Fact]
     public void ClawsParkAtAWallAndComeHome()
     {
@@ -488,7 +488,7 @@ public class PlayerTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J10: frost hits only in its window and freezes; ground fire and frost hit once with their colour, then burn in pulses, and stop at their end timer.
+    // Frost hits only in its window and freezes; ground fire and frost hit once with their colour, then burn in pulses, and stop at their end timer.
     [Fact]
     public void FrostWindowAndGroundZonesPulse()
     {
@@ -532,7 +532,7 @@ public class PlayerTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J10: the sticky bomb sticks to what it touches in its first 0.1 s, then leaves a blast on the ground; the kick pushes only at first.
+    // The sticky bomb sticks to what it touches in its first 0.1 s, then leaves a blast on the ground; the kick pushes only at first.
     [Fact]
     public void StickyBombRidesItsTargetAndBlows()
     {
@@ -566,7 +566,7 @@ public class PlayerTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J10: gravity pushes from its centre and ends, ice speeds up and dies at a wall, pre-hit waits 2 ahead, the sphere ignores colour, Fire_1 blows at a wall.
+    // Gravity pushes from its centre and ends, ice speeds up and dies at a wall, pre-hit waits 2 ahead, the sphere ignores colour, Fire_1 blows at a wall.
     [Fact]
     public void SmallSpellsFollowTheirOwnRules()
     {
@@ -611,7 +611,7 @@ public class PlayerTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J11: a green hit grabs the ship: camera on it, time slowed, aimed by the stick; it flies, takes an enemy to 1 HP and ends before the wall.
+    // A green hit grabs the ship: camera on it, time slowed, aimed by the stick; it flies, takes an enemy to 1 HP and ends before the wall.
     [Fact]
     public void GreenHitGrabsTheShipAndLaunchesIt()
     {
@@ -652,7 +652,7 @@ public class PlayerTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J11: a stone snaps to its grid, is aimed in four directions (away from the player, or by the stick), slides to a wall and hurts on its way.
+    // A stone snaps to its grid, is aimed in four directions (away from the player, or by the stick), slides to a wall and hurts on its way.
     [Fact]
     public void BowStoneSlidesToTheWallAndHurtsOnItsWay()
     {
@@ -689,7 +689,7 @@ public class PlayerTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J14: the player picks up the red key; the red door then opens on touch, its blocker goes at once and its collider 0.2 s later.
+    // The player picks up the red key; the red door then opens on touch, its blocker goes at once and its collider 0.2 s later.
     [Fact]
     public void RedKeyOpensTheRedDoor()
     {
@@ -710,7 +710,7 @@ public class PlayerTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J14: a key opens only its colour; colour 3 never opens on touch, an uncoloured door opens freely; puzzles open and close by message.
+    // A key opens only its colour; colour 3 never opens on touch, an uncoloured door opens freely; puzzles open and close by message.
     [Fact]
     public void DoorsFollowTheirColourAndPuzzleMessages()
     {
@@ -754,7 +754,7 @@ public class PlayerTests : GameTest
         d.navMeshObj = Obj("NavBlock", d.transform);
     });
 
-    // J16: the start checkpoint heals on first touch and saves slots 0 and 1; RestartGame and RestartLevel load each back.
+    // The start checkpoint heals on first touch and saves slots 0 and 1; RestartGame and RestartLevel load each back.
     [Fact]
     public void StartCheckpointSavesBothSlotsAndRestartsLoadThemBack()
     {
@@ -786,7 +786,7 @@ public class PlayerTests : GameTest
         c.enableObj = Obj("On", c.transform); c.disableObj = Obj("Off", c.transform); c.notFindObj = Obj("NotFound", c.transform);
     });
 
-    // J16: touches in the first two seconds only activate; later ones save; one checkpoint is active; heal and sound only the first time.
+    // Touches in the first two seconds only activate; later ones save; one checkpoint is active; heal and sound only the first time.
     [Fact]
     public void CheckpointsActivateOneAtATimeAndSaveAfterTheStart()
     {
@@ -822,7 +822,7 @@ public class PlayerTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J16: Continue in the main menu loads slot 0 and the level's objects get OnApplyPersistentData.
+    // Continue in the main menu loads slot 0 and the level's objects get OnApplyPersistentData.
     [Fact]
     public void ContinueLoadsSlotZeroIntoTheLevel()
     {

@@ -15,7 +15,7 @@ public class ProgressionTests : GameTest
         return GameManager.Instance;
     }
 
-    // J07: hits that take the gold weapon's xp past its price raise its level and name the combo unlocked; no throw in a story level (#5), no pin at 7 (#9)
+    // Hits that take the gold weapon's xp past its price raise its level and name the combo unlocked; no throw in a story level, no pin at 7
     [Fact]
     public void WeaponHitsLevelUpAndNameTheNewCombo()
     {
@@ -53,7 +53,7 @@ public class ProgressionTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J07: damage per colour, xp must exceed the price, surplus lost, popup by colour, two combos named, last level, swordmaster
+    // Damage per colour, xp must exceed the price, surplus lost, popup by colour, two combos named, last level, swordmaster
     [Fact]
     public void WeaponXpRules()
     {
@@ -90,7 +90,7 @@ public class ProgressionTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J07: the combo unlock table, each combo at its levels and not one level below
+    // The combo unlock table, each combo at its levels and not one level below
     [Fact]
     public void CombosUnlockAtTheirLevels()
     {
@@ -121,7 +121,7 @@ public class ProgressionTests : GameTest
         }
     }
 
-    // J07: an arena starts every weapon at level 7 with a full bar, keeps it there, and grants no swordmaster
+    // An arena starts every weapon at level 7 with a full bar, keeps it there, and grants no swordmaster
     [Fact]
     public void ArenaWeaponsStayAtLevelSeven()
     {
@@ -137,7 +137,7 @@ public class ProgressionTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J12: items go into the Lua string "inventory" and come back with the level's state
+    // Items go into the Lua string "inventory" and come back with the level's state
     [Fact]
     public void InventoryIsKeptInLua()
     {
@@ -154,7 +154,7 @@ public class ProgressionTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J12: remove takes the first exact match only; an absent code changes nothing; items are found by code
+    // Remove takes the first exact match only; an absent code changes nothing; items are found by code
     [Fact]
     public void InventoryRemovesFirstExactMatchAndFindsItems()
     {
@@ -184,7 +184,7 @@ public class ProgressionTests : GameTest
         return coin;
     }
 
-    // J13: coins scatter, home on the player and pay money, health (up to the max) or weapon xp
+    // Coins scatter, home on the player and pay money, health (up to the max) or weapon xp
     [Fact]
     public void PickupsPayOnReachingThePlayer()
     {
@@ -208,7 +208,7 @@ public class ProgressionTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J13: spending clamps at 0, HP upgrades add 20 per five up to 60, mana clamps at both ends, grouped drops
+    // Spending clamps at 0, HP upgrades add 20 per five up to 60, mana clamps at both ends, grouped drops
     [Fact]
     public void MoneyHealthManaAndDropRules()
     {
@@ -248,7 +248,7 @@ public class ProgressionTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J50: counters unlock at their goal and not before, flags gate 7-9, arena time reaches the leaderboard
+    // Counters unlock at their goal and not before, flags gate 7-9, arena time reaches the leaderboard
     [Fact]
     public void AchievementsAndLeaderboardReachSteam()
     {

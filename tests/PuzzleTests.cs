@@ -47,7 +47,7 @@ public class PuzzleTests : GameTest
         return seen.ToArray();
     }
 
-    // J40: stepping in starts the memory game; repeating each round's flashes in order and colour wins the key and opens the door
+    // Stepping in starts the memory game; repeating each round's flashes in order and colour wins the key and opens the door
     [Fact]
     public void MemoryColumnsGiveTheKeyAfterEveryRound()
     {
@@ -73,7 +73,7 @@ public class PuzzleTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J40: a wrong column freezes the game and calls up a battle; when the battle is won the game can be started again
+    // A wrong column freezes the game and calls up a battle; when the battle is won the game can be started again
     [Fact]
     public void WrongColumnCallsABattleAndItsEndRebootsTheGame()
     {
@@ -112,7 +112,7 @@ public class PuzzleTests : GameTest
         });
     });
 
-    // J41: destroying the power object in time kills the room's enemies, opens the room, gives the key and opens the puzzle door (slip 2)
+    // Destroying the power object in time kills the room's enemies, opens the room, gives the key and opens the puzzle door
     [Fact]
     public void PowerObjectDestroyedInTimeWinsTheKeyAndDoor()
     {
@@ -134,7 +134,7 @@ public class PuzzleTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J41: when time runs out the room opens once its enemies are down, without a key, and after restartTime it can be played again
+    // When time runs out the room opens once its enemies are down, without a key, and after restartTime it can be played again
     [Fact]
     public void PowerRoomFailedInTimeCanBePlayedAgain()
     {
@@ -182,7 +182,7 @@ public class PuzzleTests : GameTest
         return spikes;
     });
 
-    // J42: standing on the plate raises the spikes and opens the door, stepping off undoes it, and a block pushed onto it holds it down
+    // Standing on the plate raises the spikes and opens the door, stepping off undoes it, and a block pushed onto it holds it down
     [Fact]
     public void PlateOpensTheDoorWhileSomethingStandsOnIt()
     {
@@ -211,7 +211,7 @@ public class PuzzleTests : GameTest
         Assert.InRange(block.transform.position.z, -7.5f, -4.5f);
     }
 
-    // J42: raised spikes hurt an enemy and the player that step in and push them off; before the raise event they hurt no one
+    // Raised spikes hurt an enemy and the player that step in and push them off; before the raise event they hurt no one
     [Fact]
     public void RaisedSpikesHurtAndPushEnemiesAndThePlayer()
     {

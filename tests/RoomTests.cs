@@ -47,7 +47,7 @@ public class RoomTests : GameTest
     static Door ToB => GameObject.Find("DoorToB").GetComponent<Door>();
     static EnemyControllerBase[] Grunts => Zone("FightZone").Waves[0].enemyes;
 
-    // J15: walking into an open door carries the player into the next room under a glitch; the door re-arms after it
+    // Walking into an open door carries the player into the next room under a glitch; the door re-arms after it
     [Fact]
     public void DoorCarriesThePlayerIntoTheNextRoom()
     {
@@ -70,7 +70,7 @@ public class RoomTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J15: a closed door or another event keeps the player out, a body without player health does not pass, "openDoor" opens
+    // A closed door or another event keeps the player out, a body without player health does not pass, "openDoor" opens
     [Fact]
     public void DoorTakesOnlyThePlayerAndOnlyWhileOpen()
     {
@@ -91,7 +91,7 @@ public class RoomTests : GameTest
         Walk(Vector3.right, () => InDoor);
     }
 
-    // J15: a fade door darkens the screen, changes the room in the dark, plays its sound after its pause and re-arms when the screen is back
+    // A fade door darkens the screen, changes the room in the dark, plays its sound after its pause and re-arms when the screen is back
     [Fact]
     public void FadeDoorChangesTheRoomInTheDark()
     {
@@ -118,7 +118,7 @@ public class RoomTests : GameTest
         Assert.False(InDoor || door.ifUsed);
     }
 
-    // J15: a door of a jump system sends the player on through the system's next door, which takes its place
+    // A door of a jump system sends the player on through the system's next door, which takes its place
     [Fact]
     public void JumpDoorHandsOverToTheNextDoorOfItsSystem()
     {
@@ -143,7 +143,7 @@ public class RoomTests : GameTest
         Assert.False(next.ifUsed || InDoor);
     }
 
-    // J15: a room barrier fades in while its room fights, fades out and hides once it is clear, and a reboot hides it at once
+    // A room barrier fades in while its room fights, fades out and hides once it is clear, and a reboot hides it at once
     [Fact]
     public void BarrierFadesInDuringTheFightAndOutAfter()
     {
@@ -175,7 +175,7 @@ public class RoomTests : GameTest
         Assert.Equal(0f, bar.sprite1.color.a);
     }
 
-    // J15: three switches, each counted once and only for the player, bring the exit door to the player when all are on
+    // Three switches, each counted once and only for the player, bring the exit door to the player when all are on
     [Fact]
     public void ThreeSwitchesBringTheExitDoorToThePlayer()
     {
@@ -200,7 +200,7 @@ public class RoomTests : GameTest
         Assert.Equal(PlayerX, exit.position.x, 0);
     }
 
-    // J15: a portal puts the player one step past the other portal, on the side away from it, and fires its event
+    // A portal puts the player one step past the other portal, on the side away from it, and fires its event
     [Fact]
     public void PortalPutsThePlayerPastTheOtherPortal()
     {
@@ -223,7 +223,7 @@ public class RoomTests : GameTest
         Assert.Equal(-3f, PlayerX, 0);
     }
 
-    // J15: once quest 3_Ant succeeded the big door opens seven frames after it starts, and the boom door blows up on every enable
+    // Once quest 3_Ant succeeded the big door opens seven frames after it starts, and the boom door blows up on every enable
     [Fact]
     public void BigDoorsOpenOnlyAfterTheAntQuest()
     {
@@ -255,7 +255,7 @@ public class RoomTests : GameTest
         Assert.Equal(2, Booms());
     }
 
-    // J15: each "LiftButton" event carries the lift to the other floor in three seconds, both doors shut on the way; a press on the way starts the trip over
+    // Each "LiftButton" event carries the lift to the other floor in three seconds, both doors shut on the way; a press on the way starts the trip over
     [Fact]
     public void LiftTravelsBetweenFloorsOnItsButton()
     {
@@ -286,7 +286,7 @@ public class RoomTests : GameTest
         Assert.True(lift.nowFloorNum == 0 && lift.doorBottom.activeSelf && !lift.doorUp.activeSelf);
     }
 
-    // J17: entering the fight zone shuts its door and spawns the wave; clearing it opens the door; a reboot restores it
+    // Entering the fight zone shuts its door and spawns the wave; clearing it opens the door; a reboot restores it
     [Fact]
     public void FightZoneShutsSpawnsClearsAndReboots()
     {
@@ -321,7 +321,7 @@ public class RoomTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J17: a wave set to follow early starts when few enough are left, a timed wave comes on its timer, the next when all are down; then the room clears
+    // A wave set to follow early starts when few enough are left, a timed wave comes on its timer, the next when all are down; then the room clears
     [Fact]
     public void WavesFollowOnTheLeftCountOnTheirTimerAndWhenAllAreDown()
     {
@@ -349,7 +349,7 @@ public class RoomTests : GameTest
         Assert.True(zone.ifClear);
     }
 
-    // J17: an endless room brings a dead enemy back every rebornTime until the kill-all switch clears it for good
+    // An endless room brings a dead enemy back every rebornTime until the kill-all switch clears it for good
     [Fact]
     public void EndlessRoomRevivesUntilTheKillAllSwitch()
     {
@@ -378,7 +378,7 @@ public class RoomTests : GameTest
         Assert.All(grunts, g => Assert.True(g.isDead));
     }
 
-    // J17: room music changes only when the room is enabled again, by its first flag; NO_MUSIC stops it, NO_CHANGE keeps it
+    // Room music changes only when the room is enabled again, by its first flag; NO_MUSIC stops it, NO_CHANGE keeps it
     [Fact]
     public void RoomMusicPlaysWhenTheRoomComesBack()
     {
@@ -398,7 +398,7 @@ public class RoomTests : GameTest
         Assert.True(Heard("mus_battle"));
     }
 
-    // J18: a hit on the colour switch recolours the fighting room; its enemies then take only hits of that colour (or colourless ones)
+    // A hit on the colour switch recolours the fighting room; its enemies then take only hits of that colour (or colourless ones)
     [Fact]
     public void ColourSwitchLetsOnlyMatchingHitsCount()
     {
@@ -419,7 +419,7 @@ public class RoomTests : GameTest
         Assert.Equal(40, health.CurrentHealth);
     }
 
-    // J18: a group of switches recolours only when all are hit; a room switch shows its colour; dead enemies keep the old colour
+    // A group of switches recolours only when all are hit; a room switch shows its colour; dead enemies keep the old colour
     [Fact]
     public void SwitchGroupsNeedEveryHitAndSpareTheDead()
     {
@@ -450,7 +450,7 @@ public class RoomTests : GameTest
 
     static Coin[] Coins => UnityEngine.Object.FindObjectsOfType<Coin>();
 
-    // J19: a grunt killed in the fight drops its coins, ten to a big one, which fly to the player and add their worth
+    // A grunt killed in the fight drops its coins, ten to a big one, which fly to the player and add their worth
     [Fact]
     public void KilledGruntDropsCoinsThatReachThePlayer()
     {
@@ -470,7 +470,7 @@ public class RoomTests : GameTest
         Assert.Equal(money + 23, Gm.dreamMoney);
     }
 
-    // J19: coins drop only on their chance; ungrouped coins come one by one at the given offset, without a worth of ten
+    // Coins drop only on their chance; ungrouped coins come one by one at the given offset, without a worth of ten
     [Fact]
     public void CoinDropsFollowTheirChanceAndGrouping()
     {
@@ -485,7 +485,7 @@ public class RoomTests : GameTest
         Assert.All(Coins, c => Assert.True(c.cost == 1 && c.transform.position == new Vector3(2, 0, -8)));
     }
 
-    // J19: a broken wall turns walkable, shows its rubble, drops its piece and upgrade and opens its door; a room reboot puts it back
+    // A broken wall turns walkable, shows its rubble, drops its piece and upgrade and opens its door; a room reboot puts it back
     [Fact]
     public void BrokenWallRunsItsDeathActionsAndRebootUndoesThem()
     {

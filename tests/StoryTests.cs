@@ -29,7 +29,7 @@ public class StoryTests : GameTest
         return go;
     }
 
-    // J51: quote, kitchen and its conversation closed by the player, boat ride, portal into the first level.
+    // Quote, kitchen and its conversation closed by the player, boat ride, portal into the first level.
     [Fact]
     public void IntroRunsQuoteKitchenBoatAndPortal()
     {
@@ -75,7 +75,7 @@ public class StoryTests : GameTest
         return Find<Credits>();
     }
 
-    // J52: after the story the credits show the earned ending, grant its achievement and lead back to the menu.
+    // After the story the credits show the earned ending, grant its achievement and lead back to the menu.
     [Fact]
     public void CreditsShowTheEarnedEndingAndReturnToTheMenu()
     {
@@ -88,7 +88,7 @@ public class StoryTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J52: endings 2 (with the happy-end panel), 3 and 1 (whose panel stays); the level-6 and the called ending managers; a key leaves the credits.
+    // Endings 2 (with the happy-end panel), 3 and 1 (whose panel stays); the level-6 and the called ending managers; a key leaves the credits.
     [Fact]
     public void EndingRules()
     {
@@ -129,7 +129,7 @@ public class StoryTests : GameTest
         Assert.Equal("MainMenu", Scene);
     }
 
-    // J52: ending 1 slides home, then stops the music, grants "alone" and opens the mind conversation.
+    // Ending 1 slides home, then stops the music, grants "alone" and opens the mind conversation.
     [Fact]
     public void LonelyEndingSlidesHomeThenTalks()
     {
@@ -181,7 +181,7 @@ public class StoryTests : GameTest
         return hub;
     }
 
-    // J53: the hub puts the player at the saved start; three sword hits kill the tree and its cascade empties the hub.
+    // The hub puts the player at the saved start; three sword hits kill the tree and its cascade empties the hub.
     [Fact]
     public void HubStartsAtSavedPointAndTreeDeathEmptiesIt()
     {
@@ -211,7 +211,7 @@ public class StoryTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J53: saved data runs the hub checks once (the fallback does not run them again); a yellow hit never reaches the tree.
+    // Saved data runs the hub checks once (the fallback does not run them again); a yellow hit never reaches the tree.
     [Fact]
     public void HubChecksRunOnceFromSaveDataAndYellowHitsAreIgnored()
     {
@@ -232,7 +232,7 @@ public class StoryTests : GameTest
         Assert.True(tree.dialogs[0].activeSelf);
     }
 
-    // J53: level 2-4 groups follow the quests, again when saved data is applied: bull victims, tree death, spoken bull, gold.
+    // Level 2-4 groups follow the quests, again when saved data is applied: bull victims, tree death, spoken bull, gold.
     [Fact]
     public void LevelGroupsFollowTheQuests()
     {
@@ -274,7 +274,7 @@ public class StoryTests : GameTest
         Assert.False(l4.rightBlockWall.activeSelf);
     }
 
-    // J53: level 5: rabbit buff on the HUD (slip #4), crocodile for Stan, the blade; a dead tree no longer talks (slip #3).
+    // Level 5: rabbit buff on the HUD, crocodile for Stan, the blade; a dead tree no longer talks.
     [Fact]
     public void FinalLevelFollowsBuffsFlintsAndDeadTrees()
     {
@@ -321,7 +321,7 @@ public class StoryTests : GameTest
         Assert.False(DialogueManager.isConversationActive);
     }
 
-    // J54: a dialogue zone holds the player, opens its conversation after the pause, and the closing click frees him.
+    // A dialogue zone holds the player, opens its conversation after the pause, and the closing click frees him.
     [Fact]
     public void PauseBeforeDialogHoldsThePlayerUntilTheConversationCloses()
     {
@@ -353,7 +353,7 @@ public class StoryTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J54: zones that act once on the player (delayed conversation, event, turn, pop-up); the trader toggles the shop.
+    // Zones that act once on the player (delayed conversation, event, turn, pop-up); the trader toggles the shop.
     [Fact]
     public void ScriptedZonesActOnceOnThePlayer()
     {
@@ -392,7 +392,7 @@ public class StoryTests : GameTest
         Assert.Equal(1, events);
     }
 
-    // J54: the weapon scene fades and swaps its objects after 2 s; the mole sends its quest only with mail; the boss-2 dialogue end.
+    // The weapon scene fades and swaps its objects after 2 s; the mole sends its quest only with mail; the boss-2 dialogue end.
     [Fact]
     public void ScriptedMomentsAfterFadeMailAndDialogue()
     {

@@ -24,7 +24,7 @@ public class UtilityTests : GameTest
         Input.SetAxis(axis, 0);
     }
 
-    // J43: a vent switched on again (slip #11) burns the player in it, again each 0.5 s, and no more once he leaves.
+    // A vent switched on again burns the player in it, again each 0.5 s, and no more once he leaves.
     [Fact]
     public void FireVentBurnsThePlayerStandingInIt()
     {
@@ -56,7 +56,7 @@ public class UtilityTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J43: a trap holds the player still for clueTime, then thaws and goes; an unused trap expires.
+    // A trap holds the player still for clueTime, then thaws and goes; an unused trap expires.
     [Fact]
     public void TrapFreezesThePlayerThenGoes()
     {
@@ -84,7 +84,7 @@ public class UtilityTests : GameTest
         Assert.False(unused);
     }
 
-    // J43: bullets hurt (a zero stun frees the player again) and go or fly on to a wall; a timer bomb hurts after its fuse and pushes; the floor hurts a dasher; a falling wall snaps to the 2.56 grid.
+    // Bullets hurt (a zero stun frees the player again) and go or fly on to a wall; a timer bomb hurts after its fuse and pushes; the floor hurts a dasher; a falling wall snaps to the 2.56 grid.
     [Fact]
     public void ProjectilesBombsAndFloorHurtByTheirRules()
     {
@@ -142,7 +142,7 @@ public class UtilityTests : GameTest
         Assert.True(fall.transform.position == new Vector3(-5.12f, 0, -5.12f));
     }
 
-    // J46: player 2 joins with his own input and full shared health, is snapped back beyond 22 units, and leaves.
+    // Player 2 joins with his own input and full shared health, is snapped back beyond 22 units, and leaves.
     [Fact]
     public void CoopSecondPlayerJoinsPlaysAndLeaves()
     {
@@ -194,7 +194,7 @@ public class UtilityTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J55: an animation event raises "LiftButton": the lift closes its doors, travels 3 s and opens the other floor.
+    // An animation event raises "LiftButton": the lift closes its doors, travels 3 s and opens the other floor.
     [Fact]
     public void AnimationEventDrivesTheLift()
     {
@@ -231,7 +231,7 @@ public class UtilityTests : GameTest
         Assert.False(lift.doorBottom.activeSelf);
     }
 
-    // J55: animation-event helpers forward, spawn, show and hide; the final screen event shows it once.
+    // Animation-event helpers forward, spawn, show and hide; the final screen event shows it once.
     [Fact]
     public void AnimationEventHelpersAndFinalScreenEvent()
     {
@@ -277,7 +277,7 @@ public class UtilityTests : GameTest
         Assert.False(GUIManager.Instance.finalScreen.activeSelf);
     }
 
-    // J55: a danger zone armed by its event shocks the player once and turns solid; unarmed it does nothing.
+    // A danger zone armed by its event shocks the player once and turns solid; unarmed it does nothing.
     [Fact]
     public void DangerZoneShocksOnceWhenArmed()
     {
@@ -294,7 +294,7 @@ public class UtilityTests : GameTest
         Assert.False(Player.BehaviorState.IsShocked);
     }
 
-    // J56: walking through a level: the parallax layer follows the camera, far chunks switch off, the zone glitches once.
+    // Walking through a level: the parallax layer follows the camera, far chunks switch off, the zone glitches once.
     [Fact]
     public void LevelVisualsFollowThePlayer()
     {
@@ -329,7 +329,7 @@ public class UtilityTests : GameTest
         Assert.True(chunk.transform.GetChild(1).gameObject.activeSelf);
     }
 
-    // J56: the flipbook shows the textures of its Resources folder one after another, and loops.
+    // The flipbook shows the textures of its Resources folder one after another, and loops.
     [Fact]
     public void VideoPlayerShowsFramesInOrderAndLoops()
     {
@@ -355,7 +355,7 @@ public class UtilityTests : GameTest
         Assert.Same(frames[0], renderer.material.mainTexture);
     }
 
-    // J56: the shake swings and settles, the platform shuttles, the post image fades, the filter lets others through.
+    // The shake swings and settles, the platform shuttles, the post image fades, the filter lets others through.
     [Fact]
     public void SmallVisualHelpersMoveAndFade()
     {
