@@ -101,7 +101,7 @@ public class ProgressionTests : GameTest
             ("XXA", 1, 0, 0), ("BBA", 0, 0, 1), ("XXY", 3, 2, 0), ("XXB", 4, 0, 3),
             ("BXX", 5, 0, 4), ("XBY", 6, 6, 6), ("XBB", 6, 0, 7), ("YXX", 7, 7, 0),
         };
-        var flag = typeof(GameManager);
+        var managerType = typeof(GameManager);
         foreach (var (combo, a1, a2, a3) in table)
         {
             var levels = new[] { a1, a2, a3 };
@@ -110,12 +110,12 @@ public class ProgressionTests : GameTest
                 if (levels[weapon] == 0) continue;
                 foreach (bool below in new[] { true, false })
                 {
-                    foreach (var c in table) flag.GetProperty(c.combo).SetValue(gm, false);
+                    foreach (var c in table) managerType.GetProperty(c.combo).SetValue(gm, false);
                     gm.levelOf_Attack1 = a1 - (below && weapon == 0 ? 1 : 0);
                     gm.levelOf_Attack2 = a2 - (below && weapon == 1 ? 1 : 0);
                     gm.levelOf_Attack3 = a3 - (below && weapon == 2 ? 1 : 0);
                     gm.CheckComboLevels();
-                    Assert.True((bool)flag.GetProperty(combo).GetValue(gm) == !below, combo + (below ? " below" : ""));
+                    Assert.True((bool)managerType.GetProperty(combo).GetValue(gm) == !below, combo + (below ? " below" : ""));
                 }
             }
         }
