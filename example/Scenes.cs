@@ -178,7 +178,7 @@ public static partial class Scenes
         var kitchen = Obj("Kitchen", root.transform, new Vector3(20, 0, 0));
         var boatScene = Obj("BoatScene", root.transform, new Vector3(40, 0, 0));
         var stan = Add<Animator>(Obj("Stan", kitchen.transform));
-        var kitchenScript = Add<IntroKitchenScript>(kitchen, k =>
+        Add<IntroKitchenScript>(kitchen, k =>
         {
             k.stanAnima = stan; k.pamAnima = Add<Animator>(Obj("Pam", kitchen.transform)); k.introController = controller;
             k.ActID_StanFall = 3; k.ActID_PamLook = 1; k.ActID_PamScare = 2;
@@ -208,6 +208,5 @@ public static partial class Scenes
         controller.p2 = Obj("p2", kitchen.transform).transform;
         controller.p3 = Obj("p3", boatScene.transform).transform;
         controller.portal = portal;
-        _ = kitchenScript;
     }
 }
