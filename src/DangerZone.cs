@@ -49,12 +49,12 @@ public class DangerZone : MonoBehaviour
 		{
 			if(capsColl != null)
 			{
-				Physics.IgnoreCollision((CapsuleCollider)GameManager.Instance.Player.GetComponent<CapsuleCollider>(), this.capsColl, false);
+				Physics.IgnoreCollision(GameManager.Instance.Player.GetComponent<CapsuleCollider>(), this.capsColl, false);
 			}
 			
 			if(boxColl != null)
 			{
-				Physics.IgnoreCollision((CapsuleCollider)GameManager.Instance.Player.GetComponent<CapsuleCollider>(), this.boxColl, false);
+				Physics.IgnoreCollision(GameManager.Instance.Player.GetComponent<CapsuleCollider>(), this.boxColl, false);
 			}
 		}
 		
@@ -152,9 +152,7 @@ public class DangerZone : MonoBehaviour
 			return;
 		}
 		
-		bool ifOwner = collider.gameObject == Owner;
-		
-		if(ifOwner)
+		if(collider.gameObject == Owner)
 		{
 			return;
 		}
