@@ -254,7 +254,7 @@ public class AbbysRoomManager : RoomManager {
 		oneEnemy.gameObject.SetActive(false);
 		oneEnemy.gameObject.SetActive(true);
 
-		Vector3 vector3 = GetAbbysPoint();
+		Vector3 rebornPoint = GetAbbysPoint();
 		
 		oneEnemy.SetHitColorFromRoom(roomColor);
 		AddEnemy(); 

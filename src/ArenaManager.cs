@@ -32,8 +32,8 @@ public class ArenaManager : MonoBehaviour
 	}
 
 	private void EnableVFX() {
-		foreach (GameObject gameObject in particles_VFX) {
-			gameObject.SetActive(false);
+		foreach (GameObject vfx in particles_VFX) {
+			vfx.SetActive(false);
 		}
 		
 		particles_VFX[nowLevel].SetActive(true);

@@ -231,28 +231,28 @@ public class DreamRoomManager : RoomManager
 
     void RebornOneEnemy ()
     {
-        List<EnemyControllerBase> ent = new List<EnemyControllerBase> ();
+        List<EnemyControllerBase> deadEnemies = new List<EnemyControllerBase> ();
         foreach ( var item in enemyes )
         {
             if ( item.isDead && ! (item is ShahmatController ) )
             {
-                ent.Add ( item );
+                deadEnemies.Add ( item );
             }
         }
 
-        if ( ent.Count == 0 ) { return; }
-        var rand = Random.Range ( 0, ent.Count );
+        if ( deadEnemies.Count == 0 ) { return; }
+        var rand = Random.Range ( 0, deadEnemies.Count );
 
-        EnemyControllerBase item2 = ent[rand];
-        item2.gameObject.SetActive ( true );
+        EnemyControllerBase oneEnemy = deadEnemies[rand];
+        oneEnemy.gameObject.SetActive ( true );
         // Activated before Reboot and toggled off and on afterwards so the enemy's enable handlers
         // run again.
-        item2.Reboot ();
-        item2.gameObject.SetActive ( false );
-        item2.gameObject.SetActive ( true );
-        GetAbbysPoint ( item2 );
+        oneEnemy.Reboot ();
+        oneEnemy.gameObject.SetActive ( false );
+        oneEnemy.gameObject.SetActive ( true );
+        GetAbbysPoint ( oneEnemy );
 
-        item2.SetHitColorFromRoom(roomColor);
+        oneEnemy.SetHitColorFromRoom(roomColor);
 
         AddEnemy ();
 
@@ -340,7 +340,7 @@ public class DreamRoomManager : RoomManager
             return;
         }
 
-        bool shouldSpawnNow = true; int leftNum = 0; 
+        bool ifSpawnAfterPrevWave = true; int leftNum = 0; 
         CheckAbsorb ( someEnemy );
 
         // Territory enemies were never counted, so they return before decrementing.
@@ -349,13 +349,13 @@ public class DreamRoomManager : RoomManager
 
         if ( nowWaveNum + 1 < Waves.Length )
         {
-            shouldSpawnNow = Waves[ nowWaveNum + 1 ].ifSpawnAfterPrevWave;
+            ifSpawnAfterPrevWave = Waves[ nowWaveNum + 1 ].ifSpawnAfterPrevWave;
             leftNum = Waves [ nowWaveNum + 1].SpawnIfenemyLeftNum;
         }
 
         // A next wave with ifSpawnAfterPrevWave false starts early once leftNum or fewer remain,
         // unless a timer is already pending.
-        if ( EnemyesNum <= leftNum && !shouldSpawnNow )
+        if ( EnemyesNum <= leftNum && !ifSpawnAfterPrevWave )
         {
             if( ifSpawnAfterTimer ) { return; }
             nowWaveNum++;

@@ -60,7 +60,7 @@ public class FallenBlock : MonoBehaviour {
         
         if (health != null){
             PlayerCotroller charBeh = collider.gameObject.GetComponent<PlayerCotroller>();
-            bool somethingWrong = health.TakeDamage(Damage, RandomNum, ShockTime);
+            bool ifDamaged = health.TakeDamage(Damage, RandomNum, ShockTime);
             
             
         }

@@ -65,7 +65,7 @@ public class FallenBomb : MonoBehaviour {
         
         if (health != null){
             PlayerCotroller charBeh = collider.gameObject.GetComponent<PlayerCotroller>();
-            bool somethingWrong = health.TakeDamage(Damage, RandomNum, ShockTime);
+            bool ifDamaged = health.TakeDamage(Damage, RandomNum, ShockTime);
             
             
         }

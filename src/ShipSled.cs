@@ -76,10 +76,10 @@ public class ShipSled : BaseMagic
             return;
 
         // Only players are damaged, through TakeDamageBg.
-        HealthPlayer healthEn = (HealthPlayer)collider.gameObject.GetComponent(typeof(HealthPlayer));
-        if (healthEn != null) // если это игрок
+        HealthPlayer healthPl = (HealthPlayer)collider.gameObject.GetComponent(typeof(HealthPlayer));
+        if (healthPl != null) // если это игрок
         {
-            if (healthEn.TakeDamageBg(Damage, RandomNum, false) == true)
+            if (healthPl.TakeDamageBg(Damage, RandomNum, false) == true)
             {
             }
             return;

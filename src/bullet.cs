@@ -21,10 +21,10 @@ public class Bullet : BaseMagic{
         
         if (health != null){
             PlayerCotroller charBeh = collider.gameObject.GetComponent<PlayerCotroller>();
-            bool somethingWrong = health.TakeDamage(Damage, RandomNum, ShockTime);
+            bool ifDamaged = health.TakeDamage(Damage, RandomNum, ShockTime);
             // The bullet is removed only when TakeDamage returns true. Otherwise it passes through
             // and keeps flying.
-            if (somethingWrong) {
+            if (ifDamaged) {
                 Destroy(gameObject);
             }
             return;
