@@ -95,7 +95,7 @@ public class BaseMagic : MonoBehaviour
         HealthEnemy healthEnemyScript = (HealthEnemy)collider.gameObject.GetComponent(typeof(HealthEnemy));
         if (healthEnemyScript != null)
         {
-            EnemyControllerBase dd = collider.gameObject.GetComponent<EnemyControllerBase>();
+            EnemyControllerBase enemyController = collider.gameObject.GetComponent<EnemyControllerBase>();
 
             // Knockback, the hit effect and removal happen only when TakeDamage reports a hit.
             if (healthEnemyScript.TakeDamage(Damage, RandomNum, ShockTime, colorNum))
@@ -106,7 +106,7 @@ public class BaseMagic : MonoBehaviour
                 // The push mixes the flight direction with the enemy's offset from the projectile;
                 // e.g. velosity (1,0,0) and offset (0,0,1) push along (0.71,0,0.71) times
                 // KnockBackForce.
-                dd.addImpulseFromEnemy((velosity + normalforEnemyKnock).normalized * myForce, RandomNum);
+                enemyController.addImpulseFromEnemy((velosity + normalforEnemyKnock).normalized * myForce, RandomNum);
                 if (HitEffect != null)
                 {
                     // The effect keeps the projectile's X and Z but takes the height of the anima

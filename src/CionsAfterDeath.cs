@@ -21,7 +21,7 @@ public class CionsAfterDeath : ActionAfterDeath
     public override void DoIt()
     {
         Vector3 position;
-        GameObject obj;
+        GameObject pickup;
         int i = 0;
 
         if (ifNoGroup)
@@ -33,8 +33,8 @@ public class CionsAfterDeath : ActionAfterDeath
             int s = spawnObjNum;
             for (i = 0; i < s; ++i)
             {
-                obj = (GameObject)Instantiate(spawnObj, position, transform.rotation);
-                obj.transform.SetParent(transform.parent, false);
+                pickup = (GameObject)Instantiate(spawnObj, position, transform.rotation);
+                pickup.transform.SetParent(transform.parent, false);
             }
         }
         else
@@ -52,18 +52,18 @@ public class CionsAfterDeath : ActionAfterDeath
 
                 for (i = 0; i < bigNum; ++i)
                 {
-                    obj = (GameObject)Instantiate(spawnObj, position, transform.rotation);
-                    obj.transform.localScale = Vector3.one * 2;
+                    pickup = (GameObject)Instantiate(spawnObj, position, transform.rotation);
+                    pickup.transform.localScale = Vector3.one * 2;
                     // The spawned prefab needs a SetCost receiver, otherwise SendMessage logs an
                     // error.
-                    obj.SendMessage("SetCost", 10);
-                    obj.transform.SetParent(transform.parent, false);
+                    pickup.SendMessage("SetCost", 10);
+                    pickup.transform.SetParent(transform.parent, false);
                 }
 
                 for (i = 0; i < smallNum; ++i)
                 {
-                    obj = (GameObject)Instantiate(spawnObj, position, transform.rotation);
-                    obj.transform.SetParent(transform.parent, false);
+                    pickup = (GameObject)Instantiate(spawnObj, position, transform.rotation);
+                    pickup.transform.SetParent(transform.parent, false);
                 }
             }
         }

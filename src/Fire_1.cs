@@ -39,7 +39,7 @@ public class Fire_1 : BaseMagic
         HealthEnemy healthEnemyScript = (HealthEnemy)collider.gameObject.GetComponent(typeof(HealthEnemy));
         if (healthEnemyScript != null)
         {
-            EnemyControllerBase dd = collider.gameObject.GetComponent<EnemyControllerBase>();
+            EnemyControllerBase enemyController = collider.gameObject.GetComponent<EnemyControllerBase>();
 
             if (healthEnemyScript.TakeDamage(Damage, RandomNum, ShockTime, -1))
             {

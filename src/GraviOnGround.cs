@@ -63,7 +63,7 @@ public class GraviOnGround : BaseMagic
                 velosity = (collider.transform.position - transform.position).normalized;
                 // The push is flattened to the ground plane.
                 velosity = new Vector3(velosity.x, 0, velosity.z);
-                EnemyControllerBase dd = collider.gameObject.GetComponent<EnemyControllerBase>();
+                EnemyControllerBase enemyController = collider.gameObject.GetComponent<EnemyControllerBase>();
                 float myForce = KnockBackForce;
                 if (ifBig)
                 {
@@ -81,7 +81,7 @@ public class GraviOnGround : BaseMagic
                         myForce = (1f - normalforEnemyKnock.magnitude / boxCollider.bounds.size.x) * KnockBackForce;
                     }
                 }
-                dd.addImpulseFromEnemy(velosity.normalized * myForce, RandomNum);
+                enemyController.addImpulseFromEnemy(velosity.normalized * myForce, RandomNum);
             }
         }
     }

@@ -166,15 +166,15 @@ public class MoveGarpunBase : HitObject
 
     public virtual void RotateBullet(GameObject someGO)
     {
-        float sloten = UnityEngine.Vector3.Angle(new UnityEngine.Vector3(1, 0, 0), TargetVector);
+        float angleBullet = UnityEngine.Vector3.Angle(new UnityEngine.Vector3(1, 0, 0), TargetVector);
         if (TargetVector.z < 0)
         {
-            sloten = -sloten;
+            angleBullet = -angleBullet;
         }
         someGO.transform.rotation = new Quaternion(0, 0, 0, 0);
         // Rotating by the signed angle plus 90 turns the sprite from lying along X to facing
         // TargetVector.
-        someGO.transform.Rotate(90f, 0f, sloten + 90f);
+        someGO.transform.Rotate(90f, 0f, angleBullet + 90f);
     }
 
     public virtual void BoomMe()

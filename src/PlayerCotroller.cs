@@ -206,14 +206,15 @@ public class PlayerCotroller : MonoBehaviour
     }
 
     /// <summary>
-    /// a: holding at a weapon shrine (the player stands still); b: the weapon was received.
+    /// ifHolding: holding at a weapon shrine (the player stands still); ifReceived: the weapon was
+    /// received.
     /// </summary>
-    public void StartUpgradeGetAnima(bool a, bool b)
+    public void StartUpgradeGetAnima(bool ifHolding, bool ifReceived)
     {
-        BehaviorState.stayNoMove = a;
+        BehaviorState.stayNoMove = ifHolding;
         Move(Vector3.zero);
-        m_Animator.SetBool("GetUpgrade", a);
-        if (b)
+        m_Animator.SetBool("GetUpgrade", ifHolding);
+        if (ifReceived)
         {
             m_Animator.SetTrigger("GetUpgradeEnd");
         }
