@@ -30,8 +30,7 @@ public class CionsAfterDeath : ActionAfterDeath
             // Spawns are flattened to height zero in the parent's local space.
             position.y = 0;
 
-            int s = spawnObjNum;
-            for (i = 0; i < s; ++i)
+            for (i = 0; i < spawnObjNum; ++i)
             {
                 pickup = (GameObject)Instantiate(spawnObj, position, transform.rotation);
                 pickup.transform.SetParent(transform.parent, false);
