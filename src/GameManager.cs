@@ -1399,8 +1399,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public void SetVarForAch_7(bool someBool)
     {
-        bool var = GetVarForAch_7();
-        if (var)
+        if (GetVarForAch_7())
         {
             DialogueLua.SetVariable("achive_hatecristals_7_ifgowell", someBool);
         }
@@ -1416,8 +1415,7 @@ public class GameManager : MonoBehaviour
 
     public void SetVarForAch_8(bool someBool)
     {
-        bool var = GetVarForAch_8();
-        if (var)
+        if (GetVarForAch_8())
         {
             DialogueLua.SetVariable("achive_enemyesdead_8_ifgowell", someBool);
         }
@@ -1433,8 +1431,7 @@ public class GameManager : MonoBehaviour
 
     public void SetVarForAch_9(bool someBool)
     {
-        bool var = GetVarForAch_9();
-        if (var)
+        if (GetVarForAch_9())
         {
             DialogueLua.SetVariable("achive_mastermind_9_ifgowell", someBool);
         }

@@ -239,8 +239,7 @@ public class MainMenu : MonoBehaviour
     /// </summary>
     void checkIfHasSave()
     {
-        int value = PlayerPrefs.GetInt("IfArenaOpen");
-        if (value != 1)
+        if (PlayerPrefs.GetInt("IfArenaOpen") != 1)
         {
             arenaBut.interactable = false;
         }
