@@ -301,8 +301,8 @@ public class MainMenu : MonoBehaviour
         }
 
         yield return new WaitForSeconds(2f);
-        LevelManager gameSaver2 = gameSaver.GetComponentInChildren<LevelManager>();
-        gameSaver2.LoadLevel("intro");
+        LevelManager levelManager = gameSaver.GetComponentInChildren<LevelManager>();
+        levelManager.LoadLevel("intro");
     }
 
     /// <summary>
@@ -346,8 +346,8 @@ public class MainMenu : MonoBehaviour
         }
         else
         {
-            LevelManager gameSaver2 = gameSaver.GetComponentInChildren<LevelManager>();
-            gameSaver2.LoadLevel(someLevelName);
+            LevelManager levelManager = gameSaver.GetComponentInChildren<LevelManager>();
+            levelManager.LoadLevel(someLevelName);
         }
     }
 
@@ -425,10 +425,10 @@ public class MainMenu : MonoBehaviour
     }
     public void ChangeVolumeSfx(int some)
     {
-        float nowMusVol = SoundManager.Instance.SfxVolume;
-        nowMusVol += some * 0.1f;
-        nowMusVol = Mathf.Clamp(nowMusVol, 0f, 1f);
-        SoundManager.Instance.ChangeSfxVolume(nowMusVol);
+        float nowSfxVol = SoundManager.Instance.SfxVolume;
+        nowSfxVol += some * 0.1f;
+        nowSfxVol = Mathf.Clamp(nowSfxVol, 0f, 1f);
+        SoundManager.Instance.ChangeSfxVolume(nowSfxVol);
         RefreshVolumeLines();
     }
     /// <summary>
@@ -477,8 +477,8 @@ public class MainMenu : MonoBehaviour
         }
 
         yield return new WaitForSeconds(2f);
-        LevelManager gameSaver2 = gameSaver.GetComponentInChildren<LevelManager>();
-        gameSaver2.LoadLevel("credits");
+        LevelManager levelManager = gameSaver.GetComponentInChildren<LevelManager>();
+        levelManager.LoadLevel("credits");
     }
 
 

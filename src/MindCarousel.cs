@@ -124,10 +124,10 @@ public class MindCarousel : MonoBehaviour
         }
         // Integer division, so the angles can fail to cover a full circle, for example 360/7 gives
         // 51 degrees per button. Each button sits 300 units out.
-        var f = 360 / buttonS.Count;
+        var angleStep = 360 / buttonS.Count;
         for (int i = 0; i < buttonS.Count; i++)
         {
-            buttonS_pos[i] = Quaternion.Euler(0, 0, f * i - baseRot) * new Vector3(300f, 0, 0);
+            buttonS_pos[i] = Quaternion.Euler(0, 0, angleStep * i - baseRot) * new Vector3(300f, 0, 0);
 
         }
 

@@ -55,11 +55,11 @@ public class NPC_questsStates : MonoBehaviour
 
     private void DoAllChecks()
     {
-        int num = DialogueLua.GetItemField("NumberOfHub", "count").AsInt;
+        int hubNum = DialogueLua.GetItemField("NumberOfHub", "count").AsInt;
 
         // NumberOfHub count is an index into startPositions. A value outside the array range
         // throws before the quest checks run.
-        Vector3 startPosition = startPositions[num].position;
+        Vector3 startPosition = startPositions[hubNum].position;
         player.transform.position = startPosition;
 
         // The camera is moved at once so that it does not pan over from its old spot after the

@@ -33,10 +33,10 @@ public class ParallaxElement : MonoBehaviour
         }
         else
         {
-            Transform ttt = GameManager.Instance.Player.transform;
+            Transform playerTransform = GameManager.Instance.Player.transform;
             // The starting reference is the player's position in the same (x, z, z) layout as
             // GetCamPos.
-            _previousCameraPosition = new Vector3(ttt.position.x,ttt.position.z,ttt.position.z);
+            _previousCameraPosition = new Vector3(playerTransform.position.x,playerTransform.position.z,playerTransform.position.z);
         }
 
         float moveDirectionMultiplier = MoveInOppositeDirection ? -1f : 1f;

@@ -406,10 +406,10 @@ public class SoundManager : MonoBehaviour
         if (!SfxOn)
             return null;
 
-        GameObject tempBulletHit = (GameObject)Instantiate(
+        GameObject soundObj = (GameObject)Instantiate(
                 Sfx, Location, new Quaternion(0, 0, 0, 0), transform);
 
-        AudioSource a = tempBulletHit.GetComponent<AudioSource>();
+        AudioSource a = soundObj.GetComponent<AudioSource>();
 
         return a;
     }

@@ -37,9 +37,9 @@ public class VideoPlayer : MonoBehaviour
         // загружаем список всех фотографий по папке
         Object[] textures = Resources.LoadAll(imageFolderName);
         // Frames play in the order LoadAll returns them.
-        for (int counter = 0; counter < textures.Length; counter++)
+        for (int i = 0; i < textures.Length; i++)
         {
-            pictures.Add(textures[counter]);
+            pictures.Add(textures[i]);
         }
     }
 
