@@ -19,9 +19,9 @@ public class NPC_tree : HitObject, CanTakeDamage
     private void Awake()
     {
         // All dialogs start hidden. Each hit reveals the next one in order.
-        foreach (GameObject i in dialogs)
+        foreach (GameObject dialog in dialogs)
         {
-            i.SetActive(false);
+            dialog.SetActive(false);
         }
     }
 
