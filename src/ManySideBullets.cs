@@ -34,7 +34,7 @@ public class ManySideBullets : MonoBehaviour {
         if(yRotate)someScript.setVelosity(dir.normalized);
         else someScript.velosity = dir.normalized;
         // Fan and pause modes need the bullet to carry an Arrow component.
-        if(ifBuket)((Arrow)(object)someScript).SetPossAfterTime(1);
-        if(ifPauseBeforeMove)((Arrow)(object)someScript).SetTimerBeforeMove(1);
+        if(ifBuket)((Arrow)someScript).SetPossAfterTime(1);
+        if(ifPauseBeforeMove)((Arrow)someScript).SetTimerBeforeMove(1);
     }
 }
