@@ -333,14 +333,14 @@ public class Head : MonoBehaviour
         GameObject newClone = (GameObject)Instantiate(ManyBullets,
                                                              transform.position + Vector3.forward * 0.88f,
                                                              new Quaternion(0, 0, 0, 0));
-        int num = 3;
+        int bulletCount = 3;
         // The spread has 3 bullets 30% of the time, 4 bullets 35% of the time and 5 bullets 35% of
         // the time.
         float rnd = Random.value;
-        if ( rnd < 0.3f) { num = 3; }
-        else if ( rnd < 0.65) { num = 4; }
-        else { num = 5; }
-        newClone.GetComponent<ManySideBullets>().StartBullet(num);
+        if ( rnd < 0.3f) { bulletCount = 3; }
+        else if ( rnd < 0.65) { bulletCount = 4; }
+        else { bulletCount = 5; }
+        newClone.GetComponent<ManySideBullets>().StartBullet(bulletCount);
     }
 
 

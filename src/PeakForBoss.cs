@@ -65,10 +65,10 @@ public class PeakForBoss : MonoBehaviour
     {
         if ((CollisionMask.value & (1 << collider.gameObject.layer)) == 0) { return; }
         // Only ShahmatController objects take spike damage.
-        ShahmatController transform_shahmat = (ShahmatController)(collider.gameObject.GetComponent(typeof(ShahmatController)));
-        if (transform_shahmat != null)
+        ShahmatController shahmatController = (ShahmatController)(collider.gameObject.GetComponent(typeof(ShahmatController)));
+        if (shahmatController != null)
         {
-            transform_shahmat.DoPeakHit(Damage);
+            shahmatController.DoPeakHit(Damage);
         }
     }
 }
