@@ -35,8 +35,8 @@ public class Gargulya : AbsorbObject
         // entries. With energyNeed 50, orbs light at 10, 20, 30, 40 and 50.
         for (int i = 0; i < 5; i++)
         {
-            // energyNeed / 5 is integer division if both are ints, so with energyNeed 12 the step
-            // is 2 and all five orbs are lit at 10.
+            // energyNeed is a float, so the division keeps its fraction: with energyNeed 12 the
+            // step is 2.4 and the fifth orb lights at 12.
             if (energyNow >= (energyNeed / 5) * (i + 1))
             {
                 energyOrbs[i].SetActive(true);
