@@ -335,12 +335,11 @@ public class Hand : MonoBehaviour
                 break;
             
             case "HitBoxOneStart":
-                // This local shadows the newPos field. The bomb drops at ground height under the
-                // hand.
-                Vector3 newPos = transform.position;
-                newPos.y = 0;
+                // The bomb drops at ground height under the hand.
+                Vector3 bombPos = transform.position;
+                bombPos.y = 0;
                 GameObject newObj = (GameObject)Instantiate(Bomb,
-                                                             newPos,
+                                                             bombPos,
                                                              Quaternion.identity);
                 break;
             case "AddShake":
