@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using System.Collections.Generic;
 
 public class BossController : BossControllerBase
 {
@@ -198,8 +197,6 @@ public class BossController : BossControllerBase
 
     }
 
-
-        static Dictionary<string, int> nn;
 
 
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using System.Collections.Generic;
 
 /// <summary>
 /// A boss hand driven by BossController calls and by animation events routed through
@@ -267,8 +266,6 @@ public class Hand : MonoBehaviour
             }
         }
     }
-
-    static Dictionary<string, int> no;
 
     public void DoDeath()
     {
