@@ -71,22 +71,22 @@ public class LancerController : EnemyControllerBase
 		{
 			return;
 		}
-		// Scales per-frame decay and regen to a reference frame of about 60 fps. At 30 fps num is
+		// Scales per-frame decay and regen to a reference frame of about 60 fps. At 30 fps the factor is
 		// about 2, so each frame applies twice the step.
-		float num = Time.deltaTime / 0.01656635f;
-		agent.Move(base.ImpulseForce * num);
+		float koef_for_fixed_time = Time.deltaTime / 0.01656635f;
+		agent.Move(base.ImpulseForce * koef_for_fixed_time);
 		if (State.IsStanned)
 		{
 			// While stunned, knockback loses 10% per reference frame. Otherwise ImpulseForceKoef
-			// sets how much is kept. A num above 10 here could flip the sign of the force.
-			base.ImpulseForce.x *= 1f - 0.1f * num;
-			base.ImpulseForce.z *= 1f - 0.1f * num;
+			// sets how much is kept. A factor above 10 here could flip the sign of the force.
+			base.ImpulseForce.x *= 1f - 0.1f * koef_for_fixed_time;
+			base.ImpulseForce.z *= 1f - 0.1f * koef_for_fixed_time;
 			flipIf(base.ImpulseForce.x < 0f);
 		}
 		else
 		{
-			base.ImpulseForce.x *= 1f - (1f - ImpulseForceKoef) * num;
-			base.ImpulseForce.z *= 1f - (1f - ImpulseForceKoef) * num;
+			base.ImpulseForce.x *= 1f - (1f - ImpulseForceKoef) * koef_for_fixed_time;
+			base.ImpulseForce.z *= 1f - (1f - ImpulseForceKoef) * koef_for_fixed_time;
 		}
 		// Once the knockback is below 0.1 the enemy is no longer treated as kicked.
 		if (Mathf.Abs(base.ImpulseForce.magnitude) < 0.1f)
@@ -129,9 +129,9 @@ public class LancerController : EnemyControllerBase
 		// Remains are pushed away from the player. The prefab must carry MoveGarpunBase.
 		if (Parameters.PartAfterDeath != null)
 		{
-			GameObject gameObject = Object.Instantiate(Parameters.PartAfterDeath, base.transform.position, base.transform.rotation);
-			gameObject.transform.parent = base.transform.parent;
-			gameObject.GetComponent<MoveGarpunBase>().addForce((base.transform.position - GameManager.Instance.Player.transform.position).normalized);
+			GameObject go = Object.Instantiate(Parameters.PartAfterDeath, base.transform.position, base.transform.rotation);
+			go.transform.parent = base.transform.parent;
+			go.GetComponent<MoveGarpunBase>().addForce((base.transform.position - GameManager.Instance.Player.transform.position).normalized);
 		}
 		_EnemyMelee.resetAttackState();
 		agent.ResetPath();
@@ -151,8 +151,8 @@ public class LancerController : EnemyControllerBase
 		// 5% chance to also drop HeadAfterDeath.
 		if (HeadAfterDeath != null && UnityEngine.Random.value < 0.05f)
 		{
-			GameObject gameObject2 = Object.Instantiate(HeadAfterDeath, base.transform.position, base.transform.rotation);
-			gameObject2.transform.parent = base.transform.parent;
+			GameObject go = Object.Instantiate(HeadAfterDeath, base.transform.position, base.transform.rotation);
+			go.transform.parent = base.transform.parent;
 		}
 	}
 
@@ -193,17 +193,17 @@ public class LancerController : EnemyControllerBase
 			agent.ResetPath();
 			return;
 		}
-		float num = Time.deltaTime / 0.01656635f;
+		float koef_for_fixed_time = Time.deltaTime / 0.01656635f;
 		// Support enemies draw from 0 to 1.5, which pushes them toward BackFromPlayer rather than
 		// GoToAttack.
-		float value;
+		float AI_decision;
 		if (Parameters.ifSupportEnemy)
 		{
-			value = UnityEngine.Random.value * 1.5f;
+			AI_decision = UnityEngine.Random.value * 1.5f;
 		}
 		else
 		{
-			value = UnityEngine.Random.value;
+			AI_decision = UnityEngine.Random.value;
 		}
 		// An attack in progress pins the enemy in place. Only AfterAttack, called from the melee
 		// end event, moves it on.
@@ -217,10 +217,10 @@ public class LancerController : EnemyControllerBase
 		// Territory states return early, so they skip stamina regen and the timers below.
 		if (State.AIStatus == "OnTerritory")
 		{
-			float magnitude = (GameManager.Instance.Player.transform.position - base.transform.position).magnitude;
-			if (magnitude < (float)distanceTar)
+			float dist = (GameManager.Instance.Player.transform.position - base.transform.position).magnitude;
+			if (dist < (float)distanceTar)
 			{
-				if (value < 0.5f)
+				if (AI_decision < 0.5f)
 				{
 					SwitchStatus("GoToAttack");
 				}
@@ -235,10 +235,10 @@ public class LancerController : EnemyControllerBase
 		}
 		else if (State.AIStatus == "ToTerritory")
 		{
-			float magnitude2 = (GameManager.Instance.Player.transform.position - base.transform.position).magnitude;
-			if (magnitude2 < (float)distanceTar)
+			float dist = (GameManager.Instance.Player.transform.position - base.transform.position).magnitude;
+			if (dist < (float)distanceTar)
 			{
-				if (value < 0.5f)
+				if (AI_decision < 0.5f)
 				{
 					SwitchStatus("GoToAttack");
 				}
@@ -263,8 +263,8 @@ public class LancerController : EnemyControllerBase
 		// down first, then is reset to 4 s.
 		if (ifTerritoryEnemy)
 		{
-			float magnitude3 = (GameManager.Instance.Player.transform.position - base.transform.position).magnitude;
-			if (magnitude3 > (float)distanceBase)
+			float dist = (GameManager.Instance.Player.transform.position - base.transform.position).magnitude;
+			if (dist > (float)distanceBase)
 			{
 				if (followTimer < 0f)
 				{
@@ -277,14 +277,14 @@ public class LancerController : EnemyControllerBase
 		}
 		if (!State.Dashing && !State.MeleeAttacking)
 		{
-			Stamina += Parameters.StaminaRegenSpeed * num;
+			Stamina += Parameters.StaminaRegenSpeed * koef_for_fixed_time;
 			Stamina = Mathf.Clamp(Stamina, 0f, Parameters.MaxStamina);
 			// Non-short-circuit & is used here. All three comparisons are still required before
 			// the stamina check.
 			if (State.AIStatus != "Attack" & State.AIStatus != "GoToAttack" & State.AIStatus != "BackFromPlayer" && Stamina > 50f)
 			{
 				State.IsWaitingToStart = true;
-				if (value < 0.3f)
+				if (AI_decision < 0.3f)
 				{
 					SwitchStatus("GoToAttack");
 				}
@@ -366,12 +366,12 @@ public class LancerController : EnemyControllerBase
 		{
 			// Aims 0.3 to the side of the player that faces this enemy, so it stops beside the
 			// player instead of on top of it.
-			Vector3 vector = new Vector3(0.3f, 0f, 0f);
+			Vector3 newVec = new Vector3(0.3f, 0f, 0f);
 			if (_distanceX > 0f)
 			{
-				vector = new Vector3(-0.3f, 0f, 0f);
+				newVec = new Vector3(-0.3f, 0f, 0f);
 			}
-			agent.SetDestination(GameManager.Instance.Player.transform.position + vector);
+			agent.SetDestination(GameManager.Instance.Player.transform.position + newVec);
 			State.ifRun = true;
 			if ((GameManager.Instance.Player.transform.position - base.transform.position).magnitude < Parameters.DistanceToAttack)
 			{
@@ -400,7 +400,7 @@ public class LancerController : EnemyControllerBase
 				return;
 			}
 			State.ifRun = true;
-			float remainingDistance2 = agent.remainingDistance;
+			float remainingDistance = agent.remainingDistance;
 
 			DestBackFromPlayer();
 			agetDestTimer -= Time.deltaTime;
@@ -463,18 +463,18 @@ public class LancerController : EnemyControllerBase
 	/// </summary>
 	public override void DestOutOfPlayer()
 	{
-		Vector3 vector = GameManager.Instance.roomManager.AI_escapePoints[0].position;
-		float num = 0f;
+		Vector3 mostAvailablePoint = GameManager.Instance.roomManager.AI_escapePoints[0].position;
+		float mostAvailablePointDist = 0f;
 		for (int i = 0; i < GameManager.Instance.roomManager.AI_escapePoints.Length; i++)
 		{
-			vector = GameManager.Instance.roomManager.AI_escapePoints[i].position;
-			num = Vector3.Distance(GameManager.Instance.Player.transform.position, vector);
-			if (num > 3f && num < 6f)
+			mostAvailablePoint = GameManager.Instance.roomManager.AI_escapePoints[i].position;
+			mostAvailablePointDist = Vector3.Distance(GameManager.Instance.Player.transform.position, mostAvailablePoint);
+			if (mostAvailablePointDist > 3f && mostAvailablePointDist < 6f)
 			{
 				break;
 			}
 		}
-		if (RandomPoint(vector, 3f, out var result))
+		if (RandomPoint(mostAvailablePoint, 3f, out var result))
 		{
 			agent.SetDestination(result);
 		}
@@ -484,9 +484,9 @@ public class LancerController : EnemyControllerBase
 	{
 		// Vector from the player to this enemy, scaled to about DistanceForFollow. Both vectors
 		// roll their own length.
-		Vector3 vector = (-GameManager.Instance.Player.transform.position + base.transform.position).normalized * (Parameters.DistanceForFollow * UnityEngine.Random.Range(0.8f, 1.2f));
-		Vector3 vector2 = (-GameManager.Instance.Player.transform.position + base.transform.position).normalized * (Parameters.DistanceForFollow * UnityEngine.Random.Range(0.8f, 1.2f));
-		vector.y = 0f;
+		Vector3 directionToGo = (-GameManager.Instance.Player.transform.position + base.transform.position).normalized * (Parameters.DistanceForFollow * UnityEngine.Random.Range(0.8f, 1.2f));
+		Vector3 directionToGoNew = (-GameManager.Instance.Player.transform.position + base.transform.position).normalized * (Parameters.DistanceForFollow * UnityEngine.Random.Range(0.8f, 1.2f));
+		directionToGo.y = 0f;
 		if (BackFromPlayerTimer < Parameters.GoAroundTimer)
 		{
 			if (Parameters.supportAttackChance > 0f && agetDestTimer <= 0f && UnityEngine.Random.value < Parameters.supportAttackChance)
@@ -505,17 +505,17 @@ public class LancerController : EnemyControllerBase
 			agetDestTimer = 1f;
 			// Rotates the offset by 20 to 45 degrees toward GoAroundSide, orbiting the player
 			// around the Y axis.
-			vector2 = Quaternion.Euler(0f, (UnityEngine.Random.value * 25f + 20f) * State.GoAroundSide, 0f) * vector;
-			if (CheckWall(vector2))
+			directionToGoNew = Quaternion.Euler(0f, (UnityEngine.Random.value * 25f + 20f) * State.GoAroundSide, 0f) * directionToGo;
+			if (CheckWall(directionToGoNew))
 			{
-				vector2 = Quaternion.Euler(0f, (UnityEngine.Random.value * 25f + 20f) * State.GoAroundSide, 0f) * vector;
+				directionToGoNew = Quaternion.Euler(0f, (UnityEngine.Random.value * 25f + 20f) * State.GoAroundSide, 0f) * directionToGo;
 			}
-			Vector3 vector3 = CheckWallInStep(vector2);
-			if (vector3 != Vector3.zero && agent.enabled)
+			Vector3 wallPoint = CheckWallInStep(directionToGoNew);
+			if (wallPoint != Vector3.zero && agent.enabled)
 			{
 				// If a wall is hit, the destination is stepped back one unit from it along the
 				// travel direction.
-				agent.SetDestination(vector3 - vector2.normalized);
+				agent.SetDestination(wallPoint - directionToGoNew.normalized);
 				return;
 			}
 		}
@@ -525,7 +525,7 @@ public class LancerController : EnemyControllerBase
 		}
 		// Reached after GoAroundTimer, or when no wall is hit. The enemy heads to the offset point
 		// around the player.
-		Vector3 destination = GameManager.Instance.Player.transform.position + vector2;
+		Vector3 destination = GameManager.Instance.Player.transform.position + directionToGoNew;
 		if (agent.enabled)
 		{
 			agent.SetDestination(destination);
@@ -538,8 +538,8 @@ public class LancerController : EnemyControllerBase
 		// returns false with result set to zero.
 		for (int i = 0; i < 30; i++)
 		{
-			Vector3 vector = center + UnityEngine.Random.insideUnitSphere * range;
-			if (NavMesh.SamplePosition(vector, out var hit, 1f, -1))
+			Vector3 randomPoint = center + UnityEngine.Random.insideUnitSphere * range;
+			if (NavMesh.SamplePosition(randomPoint, out var hit, 1f, -1))
 			{
 				result = hit.position;
 				return true;

@@ -77,8 +77,8 @@ public class LancerMelee : EnemyMeleeBase
 
 	private void PreAttackEffect()
 	{
-		EnemyWeapon component = MeleeColliderSmall.GetComponent<EnemyWeapon>();
-		Object.Instantiate(component.PreAttackEffect, base.transform.parent.transform.position, component.SlashEffect.transform.rotation);
+		EnemyWeapon _weapon = MeleeColliderSmall.GetComponent<EnemyWeapon>();
+		Object.Instantiate(_weapon.PreAttackEffect, base.transform.parent.transform.position, _weapon.SlashEffect.transform.rotation);
 	}
 
 	private void HitStartEvent()
@@ -86,25 +86,25 @@ public class LancerMelee : EnemyMeleeBase
 		// Once the hit is active the facing is locked, so the attack cannot turn mid-swing.
 		changeAttackSideTimer = -1f;
 		MeleeColliderSmall.SetActive(value: true);
-		EnemyWeapon component = MeleeColliderSmall.GetComponent<EnemyWeapon>();
-		component.RotateBullet(_AIcontroller._direction);
-		Vector3 vector = base.transform.parent.transform.position + _AIcontroller._direction * 0.4f;
-		vector.y = 0f;
-		if (component.SlashEffect != null)
+		EnemyWeapon _weapon = MeleeColliderSmall.GetComponent<EnemyWeapon>();
+		_weapon.RotateBullet(_AIcontroller._direction);
+		Vector3 spawnSlashPosition = base.transform.parent.transform.position + _AIcontroller._direction * 0.4f;
+		spawnSlashPosition.y = 0f;
+		if (_weapon.SlashEffect != null)
 		{
-			GameObject gameObject = Object.Instantiate(component.SlashEffect, vector, component.SlashEffect.transform.rotation);
-			ChildRotator component2 = gameObject.GetComponent<ChildRotator>();
-			if (component2 != null)
+			GameObject slash = Object.Instantiate(_weapon.SlashEffect, spawnSlashPosition, _weapon.SlashEffect.transform.rotation);
+			ChildRotator slashRot = slash.GetComponent<ChildRotator>();
+			if (slashRot != null)
 			{
 				// Clears the rotation first so the Rotate below sets the angle outright rather
 				// than adding to the prefab's.
-				component2.childToRotate.transform.rotation = new Quaternion(0f, 0f, 0f, 0f);
-				component2.childToRotate.transform.Rotate(90f, component.TargetAngle, 0f);
+				slashRot.childToRotate.transform.rotation = new Quaternion(0f, 0f, 0f, 0f);
+				slashRot.childToRotate.transform.Rotate(90f, _weapon.TargetAngle, 0f);
 			}
 		}
-		if (component.SlashSpawnEffect != null)
+		if (_weapon.SlashSpawnEffect != null)
 		{
-			Object.Instantiate(component.SlashSpawnEffect, vector, new Quaternion(0f, 0f, 0f, 0f));
+			Object.Instantiate(_weapon.SlashSpawnEffect, spawnSlashPosition, new Quaternion(0f, 0f, 0f, 0f));
 		}
 	}
 
@@ -187,9 +187,9 @@ public class LancerMelee : EnemyMeleeBase
 				// Trail effect respawns every 1 to 1.5 times TaleTime while the enemy is active
 				// and free to move.
 				TaleTimer = TaleTime * UnityEngine.Random.Range(1f, 1.5f);
-				Vector3 position = base.transform.parent.transform.position;
-				position.y = 0f;
-				GameObject gameObject = Object.Instantiate(weaponTale, position, new Quaternion(0f, 0f, 0f, 0f));
+				Vector3 spawnPoint = base.transform.parent.transform.position;
+				spawnPoint.y = 0f;
+				GameObject tale = Object.Instantiate(weaponTale, spawnPoint, new Quaternion(0f, 0f, 0f, 0f));
 			}
 		}
 	}
