@@ -124,7 +124,7 @@ public class ArenaCrockHelper : BaseHelper
 			 case "idle":
 				 // Idle wandering continues in the direction of the last move.
 				 _direction = (targetPos - lastPos).normalized;
-				 idleTimer = (idleTime + (float) Random.value*2);
+				 idleTimer = (idleTime + Random.value*2);
 				 break;
 		 }
 	 }

@@ -45,7 +45,7 @@ public class LancerController : EnemyControllerBase
 		Parameters.PrepareTo_Go_AttackTimer = Parameters.PrepareTo_Go_AttackTimer * UnityEngine.Random.Range(0.8f, 1.2f);
 		Parameters.GoAroundTimer = Parameters.GoAroundTimer * UnityEngine.Random.Range(0.8f, 1.2f);
 		// MaxStamina is rounded up after scaling, so 10 becomes between 8 and 12.
-		Parameters.MaxStamina = Mathf.CeilToInt((float)Parameters.MaxStamina * UnityEngine.Random.Range(0.8f, 1.2f));
+		Parameters.MaxStamina = Mathf.CeilToInt(Parameters.MaxStamina * UnityEngine.Random.Range(0.8f, 1.2f));
 		// Random starting stamina. The integer overload gives 20 to 99, so some spawn above the 50
 		// needed to leave the idle states at once.
 		Stamina = UnityEngine.Random.Range(20, 100);
@@ -218,7 +218,7 @@ public class LancerController : EnemyControllerBase
 		if (State.AIStatus == "OnTerritory")
 		{
 			float dist = (GameManager.Instance.Player.transform.position - base.transform.position).magnitude;
-			if (dist < (float)distanceTar)
+			if (dist < distanceTar)
 			{
 				if (AI_decision < 0.5f)
 				{
@@ -236,7 +236,7 @@ public class LancerController : EnemyControllerBase
 		else if (State.AIStatus == "ToTerritory")
 		{
 			float dist = (GameManager.Instance.Player.transform.position - base.transform.position).magnitude;
-			if (dist < (float)distanceTar)
+			if (dist < distanceTar)
 			{
 				if (AI_decision < 0.5f)
 				{
@@ -264,7 +264,7 @@ public class LancerController : EnemyControllerBase
 		if (ifTerritoryEnemy)
 		{
 			float dist = (GameManager.Instance.Player.transform.position - base.transform.position).magnitude;
-			if (dist > (float)distanceBase)
+			if (dist > distanceBase)
 			{
 				if (followTimer < 0f)
 				{
