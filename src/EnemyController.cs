@@ -470,11 +470,11 @@ public class EnemyController : EnemyControllerBase {
             if (CheckWall(directionToGoNew)) {
                 directionToGoNew = Quaternion.Euler(0, (UnityEngine.Random.value * 25f + 20f) * State.GoAroundSide, 0) * directionToGo;
             }
-            Vector3 wallNormal = CheckWallInStep(directionToGoNew);
-            if (wallNormal != Vector3.zero && agent.enabled) {
-                // A wall in the step sends the agent toward the wall normal less the step
+            Vector3 wallPoint = CheckWallInStep(directionToGoNew);
+            if (wallPoint != Vector3.zero && agent.enabled) {
+                // A wall in the step sends the agent one unit back from the hit point along the step
                 // direction.
-                agent.SetDestination(wallNormal - directionToGoNew.normalized);
+                agent.SetDestination(wallPoint - directionToGoNew.normalized);
                 return;
             }
         }
