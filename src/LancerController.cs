@@ -539,7 +539,7 @@ public class LancerController : EnemyControllerBase
 		for (int i = 0; i < 30; i++)
 		{
 			Vector3 randomPoint = center + UnityEngine.Random.insideUnitSphere * range;
-			if (NavMesh.SamplePosition(randomPoint, out var hit, 1f, -1))
+			if (NavMesh.SamplePosition(randomPoint, out var hit, 1f, NavMesh.AllAreas))
 			{
 				result = hit.position;
 				return true;
